@@ -1129,11 +1129,11 @@ public class GameModule : Singleton<GameModule>
 	IEnumerator ServerPingLoop()
 	{
 		// The first ping waits 0.2 s after login; after that, one ping and one check follow every
-		// 0.2 s until the client state is UNCONNECT.
+		// 0.2 s until the client is back at login.
 		yield return new WaitForSeconds(0.2f);
 		while (true)
 		{
-			if (Singleton<GameData>.instance.CurrentState == CLIENT_STATE.UNCONNECT)
+			if (Singleton<GameData>.instance.CurrentState == GameState.Login)
 			{
 				yield break;
 			}

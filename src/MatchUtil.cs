@@ -1,4 +1,5 @@
 using UnityEngine;
+using TsiU;
 
 public class MatchUtil
 {

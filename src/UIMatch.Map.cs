@@ -134,7 +134,7 @@ public class UIMiniMap
 			title.gameObject.SetActive(true);
 		}
 
-		if (boalOwner == null || MatchManager.Instance.currentStatus != MatchStatus.Active)
+		if (boalOwner == null || MatchManager.Instance.currentStatus != MatchStatus.Playing)
 		{
 			node.GameObj_BallSign.SetActive(false);
 			return;

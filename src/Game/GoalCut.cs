@@ -27,7 +27,7 @@ namespace Game
             base.Play();
             MatchPlayer p = MatchPlayerManager.instance.GetPlayer(cutdata.playerid);
             // Camera direction 0 when the own team scored, 1 otherwise.
-            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == cutdata.teamid)
+            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == (TeamSide)cutdata.teamid)
             {
                 Singleton<MatchCameraManager>.Instance.GoGoal(0, p.transform);
             }
@@ -68,7 +68,7 @@ namespace Game
             Singleton<MatchEventDispatcher>.Instance.TrigerEvent(MatchEventKey.Replay, null);
             Singleton<MatchReplayer>.Instance.Replay(OnReplayEnd, 5);
             Singleton<MatchReplayer>.Instance.Update();
-            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == cutdata.teamid)
+            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == (TeamSide)cutdata.teamid)
             {
                 Singleton<MatchCameraManager>.Instance.GoReplay(0);
             }
@@ -115,7 +115,7 @@ namespace Game
             {
                 p.GetComponent<Animator>().applyRootMotion = true;
             }
-            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == cutdata.teamid)
+            if (Singleton<MatchData>.Instance.SelfTeam.TeamID == (TeamSide)cutdata.teamid)
             {
                 foreach (var p in players)
                 {

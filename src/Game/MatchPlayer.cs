@@ -125,7 +125,7 @@ namespace Game
             float duration = 0.0f;
 
             // The first sample after a reset ignores ping so the player snaps to current data.
-            int ping = Game.GameData.Instance.ServerPing;
+            int ping = GameData.Instance.ServerPing;
             if (_lastMovementTimestamp == 0)
             {
                 ping = 0;

@@ -54,7 +54,7 @@ namespace Game
         // Update is called once per frame
         private void Update()
         {
-            if (_matchManager.currentStatus == MatchStatus.InMatch)
+            if (_matchManager.currentStatus == MatchStatus.Playing)
             {
                 MatchTimer.instance.UpdateTime();
 
