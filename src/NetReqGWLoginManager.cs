@@ -93,7 +93,7 @@ public class NetReqGWLoginManager : TsiU.TSingleton<NetReqGWLoginManager>
                 closeCallBack();
         }
     }
-    public void Send(int msgNo, object obj)
+    public void Send(int msgNo, object obj = null)
     {
         // Unlike the game server manager, a send while disconnected is logged, but the message is
         // still dropped.
