@@ -133,11 +133,23 @@ namespace message
     [ProtoContract]
     public class m_player_statistic
     {
+        [ProtoMember(1)] public int player_id;
+        [ProtoMember(2)] public int goals;
+        [ProtoMember(3)] public int assists;
+        [ProtoMember(4)] public int intercepts;
+        [ProtoMember(5)] public int steals;
+        /// <summary>The match score x100.</summary>
+        [ProtoMember(6)] public int score;
     }
 
     [ProtoContract]
     public class m_team_statistic
     {
+        [ProtoMember(1)] public int shoots;
+        [ProtoMember(2)] public int passes;
+        [ProtoMember(3)] public int steals;
+        /// <summary>Ball possession in percent.</summary>
+        [ProtoMember(4)] public int possession;
     }
 
     // Game server messages.
