@@ -142,7 +142,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
-        Dictionary<int, (int, int)> states = new Dictionary<int, (int, int)>();
+        static readonly Dictionary<int, (int, int)> states = new Dictionary<int, (int, int)>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -166,7 +166,7 @@ namespace UnityEngine
         int Learn(string stateName, int layer)
         {
             int s = StringToHash(stateName), f = StringToHash((layer <= 0 ? "Base Layer" : "Layer " + layer) + "." + stateName);
-            states[s] = states[f] = (s, f);
+            lock (states) states[s] = states[f] = (s, f);
             return s;
         }
 
@@ -175,7 +175,10 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             if (layer < 0) layer = 0;
-            var (s, f) = states.TryGetValue(stateNameHash, out var k) ? k : (stateNameHash, stateNameHash);
+            (int, int) k;
+            bool known;
+            lock (states) known = states.TryGetValue(stateNameHash, out k);
+            var (s, f) = known ? k : (stateNameHash, stateNameHash);
             layers.TryGetValue(layer, out var cur);
             if (float.IsNegativeInfinity(normalizedTime) && cur.shortHash == s && cur.fullHash != 0) return;
             layers[layer] = new AnimatorStateInfo { shortHash = s, fullHash = f, time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime };

@@ -47,7 +47,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
+        public static void Log(object message) => Console.WriteLine(message ?? "Null");
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) { Engine.errors++; Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) => Engine.LogException(exception);

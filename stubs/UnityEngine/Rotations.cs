@@ -102,8 +102,11 @@ namespace UnityEngine
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
         }
 
-        public static float Angle(Quaternion a, Quaternion b) =>
-            (float)Math.Acos(Math.Min(Math.Abs(Dot(a.normalized, b.normalized)), 1f)) * 2 * Mathf.Rad2Deg;
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float d = Math.Abs(Dot(a.normalized, b.normalized));
+            return d > 0.999999f ? 0 : (float)Math.Acos(Math.Min(d, 1f)) * 2 * Mathf.Rad2Deg;
+        }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
