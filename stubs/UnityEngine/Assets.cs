@@ -115,14 +115,15 @@ namespace UnityEngine
         {
             var segs = path.Replace('\\', '/').Trim('/').Split('/').Where(s => s.Length > 0).ToArray();
             if (segs.Length == 0 || !Directory.Exists(Root)) return null;
-            var dir = Root;
+            IEnumerable<string> dirs = new[] { Root };
             for (int i = 0; i < segs.Length - 1; i++)
             {
-                dir = Directory.EnumerateDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), segs[i], StringComparison.OrdinalIgnoreCase));
-                if (dir == null) return null;
+                var seg = segs[i];
+                dirs = dirs.SelectMany(Directory.EnumerateDirectories)
+                    .Where(d => string.Equals(Path.GetFileName(d), seg, StringComparison.OrdinalIgnoreCase)).OrderBy(d => d, StringComparer.Ordinal).ToList();
             }
             var last = segs[segs.Length - 1];
-            var files = Directory.EnumerateFiles(dir)
+            var files = dirs.SelectMany(Directory.EnumerateFiles)
                 .Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), last, StringComparison.OrdinalIgnoreCase))
                 .Where(f => exts.Length == 0 || exts.Contains(Path.GetExtension(f).ToLowerInvariant()))
                 .OrderBy(f => { int i = Array.IndexOf(order, Path.GetExtension(f).ToLowerInvariant()); return i < 0 ? 99 : i; })

@@ -70,7 +70,8 @@ namespace UnityEngine
         internal static void LogException(Exception e)
         {
             errors++;
-            Console.WriteLine("Error: " + e);
+            var lines = e.ToString().Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" UnityEngine.Engine.Invoke"));
+            Console.WriteLine("Error: " + string.Join("\n", lines).TrimEnd());
         }
 
         /// <summary>Delivers a message to every script of the object; false when none has it.</summary>

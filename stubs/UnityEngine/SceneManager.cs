@@ -38,14 +38,16 @@ namespace UnityEngine.SceneManagement
             op.done = true;
         }
 
-        /// <summary>Destroys the roots not kept by DontDestroyOnLoad, then brings the scene's roots to life.</summary>
-        internal static List<GameObject> Open(string name)
+        /// <summary>Destroys the roots not kept by DontDestroyOnLoad (unless additive), then brings the
+        /// scene's roots to life.</summary>
+        internal static List<GameObject> Open(string name, bool additive = false)
         {
-            foreach (var g in Engine.roots.ToArray())
-                if (!g.dontDestroy) Engine.DestroyNow(g);
+            if (!additive)
+                foreach (var g in Engine.roots.ToArray())
+                    if (!g.dontDestroy) Engine.DestroyNow(g);
             var file = Resources.Locate("Scenes/" + name, ".view");
             var roots = file == null ? new List<GameObject>() : ViewFile.Build(file);
-            active = name;
+            if (!additive) active = name;
             Engine.MakeLive(roots);
             return roots;
         }

@@ -202,6 +202,7 @@ namespace UnityEngine
                 if (types.TryGetValue(name, out var hit)) return hit;
                 var found = Find(name);
                 if (found == null) { LoadReferenced(); found = Find(name); }
+                if (found == null) { LoadBeside(); found = Find(name); }
                 if (found != null) types[name] = found;
                 return found;
             }
@@ -214,6 +215,12 @@ namespace UnityEngine
                 ?? all.FirstOrDefault(t => string.IsNullOrEmpty(t.Namespace))
                 ?? all.FirstOrDefault(t => t.Namespace == "UnityEngine")
                 ?? all.OrderBy(t => t.FullName, StringComparer.Ordinal).FirstOrDefault();
+        }
+        static void LoadBeside()
+        {
+            var seen = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+            foreach (var dll in Directory.EnumerateFiles(AppContext.BaseDirectory, "*.dll"))
+                try { var n = AssemblyName.GetAssemblyName(dll); if (seen.Add(n.Name)) Assembly.Load(n); } catch { }
         }
         static void LoadReferenced()
         {

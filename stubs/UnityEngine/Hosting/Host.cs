@@ -49,8 +49,9 @@ namespace UnityEngine.Hosting
         public static bool QuitRequested => Application.quitRequested;
 
         /// <summary>Opens Resources/Scenes/NAME.view at once: the roots not kept by DontDestroyOnLoad
-        /// go, the view's roots come to life; returns them.</summary>
-        public static GameObject[] OpenScene(string name) => SceneManager.Open(name).ToArray();
+        /// go (unless additive) and it becomes the active scene; the view's roots come to life
+        /// (Awake/OnEnable now, Start at the next frame); returns them. A missing view is an empty scene.</summary>
+        public static GameObject[] OpenScene(string name, bool additive = false) => SceneManager.Open(name, additive).ToArray();
 
         /// <summary>Where Resources.Load reads (default: "Resources" beside the program).</summary>
         public static string ResourcesPath { get => Resources.Root; set { Resources.root = value; Resources.Reset(); } }
