@@ -1151,7 +1151,7 @@ public class GameModule : Singleton<GameModule>
 				// QuitMatch runs from either button.
 				if (LoseCnt > MaxLoseCnt)
 				{
-					UIMessageBox.ShowBox("断线通知", "与游戏服务器断开连接", LoseConnectionHandle, LoseConnectionHandle, true);
+					UIMessageBox.ShowBox("与游戏服务器断开连接", "断线通知", LoseConnectionHandle, LoseConnectionHandle, true);
 					yield break;
 				}
 			}
