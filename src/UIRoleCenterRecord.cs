@@ -202,9 +202,8 @@ public class UIRoleCenterRecord : BaseUI
         {
             return;
         }
-        int index = item.index;
-        // A local copy is passed, so swiping moves the dot but leaves curTabIndex unchanged. The
-        // next arrow tap therefore steps from the last arrow position.
-        SetDot(ref index);
+        // The centred page becomes the current one, so the next arrow tap steps from it.
+        curTabIndex = item.index;
+        SetDot(ref curTabIndex);
     }
 }
