@@ -90,7 +90,10 @@ namespace ServerStandIn
             }
         }
 
-        public string NewGatewayKey(Account a) { return NewKey(gatewayKeys, a); }
+        /// <summary>Set by the console's `gw badkey on`: QUERY_GW_ADDR then hands out a key the gateway refuses.</summary>
+        public volatile bool BadGatewayKeys;
+
+        public string NewGatewayKey(Account a) { return BadGatewayKeys ? "bad-key" : NewKey(gatewayKeys, a); }
         public string NewMatchKey(Account a) { return NewKey(matchKeys, a); }
         public Account ByGatewayKey(string key) { return ByKey(gatewayKeys, key); }
         public Account ByMatchKey(string key) { return ByKey(matchKeys, key); }

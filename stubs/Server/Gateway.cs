@@ -54,7 +54,7 @@ namespace ServerStandIn
             return all.Length;
         }
 
-        /// <summary>gw drop | gw mute on|off | gw down | gw up</summary>
+        /// <summary>gw drop | gw mute on|off | gw badkey on|off | gw down | gw up</summary>
         public string Command(string[] w)
         {
             string sub = w.Length > 1 ? w[1] : "";
@@ -66,7 +66,10 @@ namespace ServerStandIn
                 case "mute":
                     muted = w.Length > 2 && w[2] == "on";
                     return "ok gw mute " + (muted ? "on" : "off");
-                default: return "error usage: gw drop | gw mute on|off | gw down | gw up";
+                case "badkey":
+                    accounts.BadGatewayKeys = w.Length > 2 && w[2] == "on";
+                    return "ok gw badkey " + (accounts.BadGatewayKeys ? "on" : "off");
+                default: return "error usage: gw drop | gw mute on|off | gw badkey on|off | gw down | gw up";
             }
         }
 

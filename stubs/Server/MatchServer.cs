@@ -266,7 +266,7 @@ namespace ServerStandIn
                     default:
                         usage = "error unknown command; commands: goal PLAYER TEAM [ASSIST], half, end, kick, broadcast TEXT, trigger EVENT PLAYER, " +
                             "eval PLAYER RESULT, anim PLAYER ID, ai on|off, join PLAYER NAME, leave PLAYER, stop, start, status, " +
-                            "serverlist refuse REASON|ok, gw drop|mute on|mute off|down|up, verbose on|off, quit";
+                            "serverlist refuse REASON|ok, gw drop|mute on|mute off|badkey on|badkey off|down|up, verbose on|off, quit";
                         code = 0; msg = null; break;
                 }
                 if (usage != null) return usage;
