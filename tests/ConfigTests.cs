@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The shipped config tables, loaded as GameCenter loads them (GameConfig.Load through ResMgr
+    /// and the engine's Resources), and the lookup rules the jobs rest on.
+    /// </summary>
+    [Collection("Engine")]
+    public class ConfigTests
+    {
+        static readonly object loadLock = new object();
+        static bool loaded;
+
+        public ConfigTests()
+        {
+            lock (loadLock)
+            {
+                if (!loaded) GameCfg.GameConfig.Load();
+                loaded = true;
+            }
+        }
+
+        static List<string> Names => ConfigManager.randomNameConfig.GetList().Select(n => n.Name).ToList();
+
+        [Fact]
+        public void Random_name_is_any_name_but_the_last()
+        {
+            var names = Names;
+            var seen = new HashSet<string>();
+            for (int i = 0; i < 3000; i++) seen.Add(ConfigManager.GetRandomName());
+            Assert.DoesNotContain(names[names.Count - 1], seen);
+            Assert.Equal(names.Take(names.Count - 1).OrderBy(n => n), seen.OrderBy(n => n));
+        }
+
+        /// <summary>
+        /// The names are cut into 8 bands of Count/8; player p's NPC takes band p+1 (offset by its id),
+        /// or band p where band p+1 would reach the last name. Every NPC of an 8- or 10-player match
+        /// (ids 10001 + player, as the server stand-in gives them) gets a name of its own.
+        /// </summary>
+        [Theory]
+        [InlineData(8)]
+        [InlineData(10)]
+        public void NPC_names_come_from_each_players_band(int players)
+        {
+            var names = Names;
+            int w = names.Count / 8;
+            var got = new List<string>();
+            for (int pid = 0; pid < players; pid++)
+            {
+                int id = 10001 + pid;
+                string name = ConfigManager.GetNPCName(pid, id);
+                int band = w * (pid + 2) >= names.Count - 1 ? pid : pid + 1;
+                Assert.Equal(names[w * band + id % w], name);
+                got.Add(name);
+            }
+            Assert.DoesNotContain("", got);
+            Assert.Equal(players, got.Distinct().Count());
+        }
+
+        [Fact]
+        public void Animation_types_are_split_once_and_cached()
+        {
+            var first = ConfigManager.GetAnimationType(1050);
+            Assert.Equal(new[] { "5", "4" }, first);
+            Assert.Same(first, ConfigManager.GetAnimationType(1050));
+            Assert.Equal(new[] { ActionHandleType.Shoot.ToString() }, ConfigManager.GetAnimationType(1010));
+            Assert.Null(ConfigManager.GetAnimationType(4242));
+        }
+
+        [Theory]
+        [InlineData(SceneMgr.MATCH)]
+        [InlineData(SceneMgr.MATCH1)]
+        public void Camera_settings_of_each_match_scene_are_the_written_defaults(string scene)
+        {
+            var cfg = GameCfg.GameConfig.camera.GetSceneCfg(scene);
+            var d = new Game.MatchCameraManager();
+            Assert.Equal(new Vector2(33.2f, 46.2f), cfg.GetSceneF2("size"));
+            Assert.Equal(60f, cfg.GetSceneF1("fov"));
+            Assert.Equal(d.CameraRect, cfg.GetSceneF4("camrect"));
+            Assert.Equal(d.originPos, cfg.GetSceneF3("oripos"));
+            Assert.Equal(d.originR, cfg.GetSceneF3("orirot"));
+            var singles = new Dictionary<string, float>
+            {
+                ["deltax"] = d.deltaX, ["startx"] = d.StartX, ["deltaz"] = d.deltaZ, ["startz"] = d.StartZ, ["minrz"] = d.MinRZ,
+                ["za"] = d.Za, ["zb"] = d.Zb, ["xa"] = d.Xa, ["xb"] = d.Xb, ["zmax"] = d.Zmax, ["zmin"] = d.Zmin,
+                ["xmax"] = d.Xmax, ["xmin"] = d.Xmin, ["xspeed"] = d.xspeed, ["yspeed"] = d.yspeed,
+            };
+            foreach (var kv in singles) Assert.True(kv.Value == cfg.GetSceneF1(kv.Key), kv.Key);
+        }
+    }
+}
