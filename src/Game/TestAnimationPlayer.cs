@@ -49,7 +49,7 @@ namespace Game
                 // Mirrored clips flip the bone's local x.
                 ball.x = -1 * ball.x;
             }
-            _ballJoint.position = ball;
+            _ballJoint.localPosition = ball;
 
             //adjust body
             Vector3 ePos = this.transform.InverseTransformPoint(_movementJoint.position);
@@ -64,8 +64,8 @@ namespace Game
                 eRot.eulerAngles = v;
             }
 
-            _movementJoint.position = ePos;
-            _movementJoint.rotation = eRot;
+            _movementJoint.localPosition = ePos;
+            _movementJoint.localRotation = eRot;
         }
     }
 }

@@ -148,8 +148,12 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
         public float speed { get; set; } = 1;
-        public Vector3 rootPosition => transform.position;
-        public Quaternion rootRotation => transform.rotation;
+        internal Vector3? rootPos;
+        internal Quaternion? rootRot;
+        /// <summary>Where this frame's root motion puts the object: where it is, unless set (as a clip
+        /// would) before the frame's OnAnimatorMove, after which it is cleared.</summary>
+        public Vector3 rootPosition { get => rootPos ?? transform.position; set => rootPos = value; }
+        public Quaternion rootRotation { get => rootRot ?? transform.rotation; set => rootRot = value; }
 
         /// <summary>CRC-32 of the UTF-8 name, as an int.</summary>
         public static int StringToHash(string name)

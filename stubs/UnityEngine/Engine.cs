@@ -505,6 +505,7 @@ namespace UnityEngine
                     a.Advance(Time.deltaTime);
                     foreach (var c in a.gameObject.components.ToArray())
                         if (c is MonoBehaviour mb && Runs(mb)) Message(mb, "OnAnimatorMove");
+                    a.rootPos = null; a.rootRot = null;
                 }
                 Each("LateUpdate");
                 endOfFrame = true;
