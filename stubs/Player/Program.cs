@@ -32,6 +32,7 @@ static class Program
         }
         Host.Quit();
         Console.Out.Flush();
+        Environment.Exit(0); // as the engine ends its process, whatever threads the scripts left
         return 0;
     }
 
