@@ -35,19 +35,19 @@ namespace Tests
                 using (var p = new PlayerProcess(dir))
                 {
                     CloseNotice(p);
-                    account = server.WaitFor(@"LOGIN a= -> LOGIN \S+ \(new\)").Split(' ')[^2];
                     p.WaitFor("^login1 success.$");
-                    server.WaitFor("QUERY_GW_ADDR a=" + account);
-                    server.WaitFor("REQ_GW_LOGIN name=.* account " + account);
                     p.WaitFor(GatewayOk);
                     // The first heartbeat goes out as soon as the login is OK.
-                    server.WaitFor("<- GW_HEARTBEAT$");
                     p.WaitFor(HeartbeatAnswered);
                     Assert.Equal(0, p.Stop());
                 }
                 var prefs = Prefs(dir);
-                Assert.Equal(account, prefs.GetProperty("Account").GetString());
+                account = prefs.GetProperty("Account").GetString();
                 Assert.False(string.IsNullOrEmpty(prefs.GetProperty("pdw").GetString()));
+                server.WaitFor("LOGIN a= -> LOGIN " + account + @" \(new\)$");
+                server.WaitFor("QUERY_GW_ADDR a=" + account);
+                server.WaitFor("REQ_GW_LOGIN name=.* account " + account);
+                server.WaitFor("<- GW_HEARTBEAT$");
 
                 using (var p = new PlayerProcess(dir))
                 {
