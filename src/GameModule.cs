@@ -234,8 +234,9 @@ public class GameModule : Singleton<GameModule>
 		var offsetTime = Time.realtimeSinceStartup - NetReqGWLoginManager.instance.ReviceHeartTime;
 
 		// Once logged in to the gateway, a heartbeat goes out each time SendHeartTime comes due;
-		// the next due time is set by the gateway manager.
-		if (NetReqGWLoginManager.instance.IsConnected && ((int)NetReqGWLoginManager.CurrentGWState)>=(int)GWLoginState.LOGIN_OK) {
+		// the next due time is set by the gateway manager. With no answer for 5 heartbeats (or no
+		// link), the address is asked again once a heartbeat interval, at most 6 times in a row.
+		if (NetReqGWLoginManager.instance.IsConnected && ((int)NetReqGWLoginManager.CurrentGWState)>=(int)GWLoginState.LOGIN_OK && offsetTime <= NetReqGWLoginManager.HeartPackTime*5) {
 			if (Time.realtimeSinceStartup >= NetReqGWLoginManager.instance.SendHeartTime) {
 				SendGWHeratBeat ();
 				NetReqGWLoginManager.instance.SetSendHeartTime ();
@@ -250,6 +251,7 @@ public class GameModule : Singleton<GameModule>
 			}
 			RequestGWAddr ();
 			linkTotalTimes++;
+			NetReqGWLoginManager.instance.SetSendHeartTime ();
 		}
 	}
 
@@ -624,6 +626,8 @@ public class GameModule : Singleton<GameModule>
 	{
 		Debuger.Log("连接网关服务器登录成功  OnGWLoginOk + NetReqGWLoginManager.UIEnter" + NetReqGWLoginManager.UIEnter, LogColor.red);
 		NetReqGWLoginManager.instance.SetGWState (GWLoginState.LOGIN_OK);
+		// A new gateway login counts as an answer: the link gets its full heartbeat timeout.
+		NetReqGWLoginManager.instance.ReviceHeartTime = Time.realtimeSinceStartup;
 	}
 
 	IEnumerator _Login_2(string req, WWWForm form)

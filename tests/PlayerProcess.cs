@@ -32,12 +32,14 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Starts the player; env adds or overrides environment variables.</summary>
-        public PlayerProcess(string dataDir = null, IDictionary<string, string> env = null)
+        /// <summary>Starts the player (from folder, default the tests' own); env adds or overrides
+        /// environment variables.</summary>
+        public PlayerProcess(string dataDir = null, IDictionary<string, string> env = null, string folder = null)
         {
             ownData = dataDir == null;
             DataDir = dataDir ?? NewDataDir();
-            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+            folder = folder ?? AppContext.BaseDirectory;
+            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(folder, "Player.dll") + "\"")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -45,7 +47,7 @@ namespace Tests
                 UseShellExecute = false,
                 StandardOutputEncoding = Encoding.UTF8,
                 StandardErrorEncoding = Encoding.UTF8,
-                WorkingDirectory = AppContext.BaseDirectory,
+                WorkingDirectory = folder,
             };
             psi.Environment["PERSISTENT_DATA_PATH"] = DataDir;
             if (env != null) foreach (var kv in env) psi.Environment[kv.Key] = kv.Value;

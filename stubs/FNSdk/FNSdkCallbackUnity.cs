@@ -25,10 +25,11 @@ public class FNSdkCallbackUnity : MonoBehaviour
     }
 
     /// <summary>
-    /// The stand-in offers no platform exit dialog.
+    /// The stand-in offers no platform exit dialog; it writes what it was asked, as FNSdk does.
     /// </summary>
     public bool IsSupportFunction(FNSdkSupportFunction function)
     {
+        Debug.Log("[FNSdk] IsSupportFunction " + function);
         return false;
     }
 
