@@ -121,6 +121,7 @@ public class UICamera : MonoBehaviour
             currentTouch = touch;
         }
         bool wasPressed = touch.pressed != null && touch.pressed == go;
+        if (touch.dragged != null && touch.dragged == go) Notify(go, "OnDragEnd", null);
         Notify(go, "OnPress", false);
         currentTouch = touch;
         if (wasPressed)
@@ -145,10 +146,24 @@ public class UICamera : MonoBehaviour
     /// OnDragEnd(), then the release as in Press(go, false) (no OnClick once the drag reaches
     /// clickThreshold, or when a handler set clickNotification None). A UIScrollView on the
     /// object or above it moves with the drag and recentres on release.
+    /// While the current touch holds the object pressed (Press(go, true) without its release),
+    /// the finger moves and stays down: OnDragOver(go) on its first move, then OnDrag(delta);
+    /// the later Press(go, false) sends OnDragEnd() before OnPress(false).
     /// </summary>
     public static void Drag(GameObject go, Vector2 delta)
     {
         if (go == null || !go.activeInHierarchy) return;
+        MouseOrTouch held = currentTouch;
+        if (held != null && held.pressed != null && held.pressed == go)
+        {
+            held.clickNotification = ClickNotification.BasedOnDelta;
+            if (held.dragged != go) { held.dragged = go; Notify(go, "OnDragOver", go); }
+            held.delta = delta;
+            held.totalDelta = held.totalDelta + delta;
+            currentTouch = held;
+            Notify(go, "OnDrag", delta);
+            return;
+        }
         UIScrollView sv = FindScrollView(go);
 
         Press(go, true);
@@ -166,6 +181,7 @@ public class UICamera : MonoBehaviour
 
         currentTouch = touch;
         Notify(go, "OnDragEnd", null);
+        touch.dragged = null;
         if (sv != null) sv.Press(false);
 
         currentTouch = touch;

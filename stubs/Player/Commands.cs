@@ -1,5 +1,6 @@
 // The player: the engine's part (not the game). Command lines from standard input become the
-// engine's input (taps, presses, drags, keys, typed text), and `screen` prints what is shown.
+// engine's input (taps, presses, drags, keys, typed text), `screen` prints what is shown and
+// `where` where one thing is.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -11,7 +12,7 @@ using UnityEngine.Hosting;
 static class Commands
 {
     const string Help = "commands: click NAME | press NAME | release NAME | type NAME TEXT | drag NAME DX DY | key KEYCODE | "
-        + "wait SECONDS | screen | pause | resume | scene NAME | quit";
+        + "wait SECONDS | screen | where NAME | pause | resume | scene NAME | quit";
 
     /// <summary>Runs the waiting commands until a `wait` holds the rest back; true when the player
     /// should stop (quit, or the end of the input).</summary>
@@ -59,6 +60,14 @@ static class Commands
                 break;
             case "wait": waitUntil = Time.unscaledTime + Num(rest); break;
             case "screen": Screen(); break;
+            case "where":
+            {
+                // Where an object is drawn: "at PATH<tab>world x,y,z<tab>local x,y,z".
+                var t = Find(rest).transform;
+                Func<Vector3, string> xyz = v => string.Format(CultureInfo.InvariantCulture, "{0:0.##},{1:0.##},{2:0.##}", v.x, v.y, v.z);
+                Console.WriteLine("at " + Host.PathOf(t.gameObject) + "\t" + xyz(t.position) + "\t" + xyz(t.localPosition));
+                break;
+            }
             case "pause": Host.Pause(true); break;
             case "resume": Host.Pause(false); break;
             case "scene": Host.OpenScene(rest); break;
