@@ -80,9 +80,9 @@ public class MatchUtil
     }
 
     /// <summary>
-    /// True only when the holder is not on the self team, the self player is in their own half and
-    /// the ball is in the other half. The halves split at FieldSize.y / 2, which is 23.1 by
-    /// default. Home sides own the high-z half.
+    /// True only when the holder is not on the self team, the self player is up in the half the
+    /// team attacks and the ball is in the team's own half. The halves split at FieldSize.y / 2,
+    /// which is 23.1 by default. Home sides attack toward high z (own the low-z half).
     /// </summary>
     public static bool InBeattack()
     {

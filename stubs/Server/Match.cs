@@ -20,8 +20,9 @@ namespace ServerStandIn
         /// <summary>The user plays the home forward (MatchData: ids below N/2 are home; 0 GK, 1 F, ...).</summary>
         public const int UserPid = 1;
 
-        // Home places by slot (MatchData.GetPos: GK F M D for 8 players, GK F M M D for 10); the
-        // away side is the same turned about the centre spot.
+        // Away places by slot (MatchData.GetPos: GK F M D for 8 players, GK F M M D for 10); the
+        // home side, which attacks +z as the client's cameras, arrows and offside rule have it, is
+        // the same turned about the centre spot.
         static readonly float[,] Places8 = { { 16.6f, 44.2f }, { 16.6f, 25.5f }, { 10.0f, 31.0f }, { 23.0f, 37.0f } };
         static readonly float[,] Places10 = { { 16.6f, 44.2f }, { 16.6f, 25.5f }, { 9.0f, 31.0f }, { 24.2f, 31.0f }, { 16.6f, 38.0f } };
         const float CentreX = Settings.FieldX / 2, CentreZ = Settings.FieldZ / 2;
@@ -52,7 +53,7 @@ namespace ServerStandIn
             {
                 int slot = pid % (N / 2);
                 float x = places[slot, 0], z = places[slot, 1];
-                if (pid >= N / 2) { x = Settings.FieldX - x; z = Settings.FieldZ - z; }
+                if (pid < N / 2) { x = Settings.FieldX - x; z = Settings.FieldZ - z; }
                 var p = new Player { HomeX = x, HomeZ = z, X = x, Z = z, Energy = Settings.EnergyMax, NpcId = 10001 + (ulong)pid };
                 p.NpcName = "NPC" + p.NpcId;
                 bool user = pid == UserPid;

@@ -27,7 +27,7 @@ namespace ServerStandIn
         public const int EnergyMax = 100;
         public const float Speed = 5f, DashSpeed = 7f;           // m/s
         public const float EnergyUse = 25f, EnergyBack = 10f;    // per second
-        public const float FieldX = 33.2f, FieldZ = 46.2f;       // the pitch, m; the home half is high z
+        public const float FieldX = 33.2f, FieldZ = 46.2f;       // the pitch, m; the home half is low z
         public const float BallRadius = 0.15f;
     }
 
