@@ -292,6 +292,48 @@ namespace Tests
         }
 
         [Fact]
+        public void Eval_ai_join_leave_and_an_animation_show_on_the_screen_and_the_players()
+        {
+            match.Push((int)MessageType.M_EVALUATION, new m_evaluation_event_toc { player_id = 1, event_result = 2 });
+            InProcessMatch.Pump(() => Ui("GameObj_ActTip").activeSelf);
+            Assert.Equal("text_2", Ui("Sprite_ActTip").GetComponent<UISprite>().spriteName);
+
+            match.Push((int)MessageType.M_AI_MANAGED, new m_aimanaged_toc { yes = true });
+            InProcessMatch.Pump(() => Ui("GameObj_AITip").activeSelf);
+            InProcessMatch.Pump(() => Ui("Label_AITip").GetComponent<UILabel>().text.StartsWith("自动托管中"));
+            match.Push((int)MessageType.M_AI_MANAGED, new m_aimanaged_toc { yes = false });
+            InProcessMatch.Pump(() => !Ui("GameObj_AITip").activeSelf);
+
+            string Msg() => Ui("Label_MatchMsg").GetComponent<UILabel>().text;
+            match.Push((int)MessageType.M_ADD_USER, new m_adduser_toc { user_info = new p_user_info { id = 70, player_id = 2, name = "Bob" } });
+            InProcessMatch.Pump(() => Msg() == "Bob加入了队伍");
+            Assert.True(Ui("GameObj_Tips").activeSelf);
+            Assert.Equal("中场", Ui("Label_Pos").GetComponent<UILabel>().text);
+            var p2 = MatchPlayerManager.instance.GetPlayer(2);
+            Assert.Equal("Bob", p2.Name);
+            match.Push((int)MessageType.M_REMOVE_USER, new m_removeuser_toc { user_info = new p_user_info { id = 9002, player_id = 2, name = "x", is_npc = true } });
+            InProcessMatch.Pump(() => Msg() == "Bob离开了队伍");
+            Assert.True(p2.IsAI);
+            Assert.Equal(9002UL, p2.ID);
+
+            // An animation plays with the sync that reaches its time: a shoot (1010) raises dust.
+            var anim = new m_entity_anim_event_toc { timestamp = 90000 };
+            anim.anim_event_list.Add(new p_animation_event { player_id = 2, anim_id = 1010 });
+            match.Push((int)MessageType.M_PLAY_ANI, anim);
+            var sync = new m_entity_synchronization_event_toc { timestamp = 90000 };
+            for (int pid = 0; pid < 8; pid++) sync.movement_event_list.Add(At(3 + pid));
+            match.Push((int)MessageType.M_SYNCHRONIZE_STATE, sync);
+            var started = new List<(int, int)>();
+            MatchEventDispatcher.CommonEvent onAnim = d => started.Add((d.val0, d.val1));
+            MatchEventDispatcher.Instance.AttachEvent(MatchEventKey.AnimationChange, onAnim);
+            try { InProcessMatch.Pump(() => p2.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("1010")); }
+            finally { MatchEventDispatcher.Instance.DetachEvent(MatchEventKey.AnimationChange, onAnim); }
+            Assert.Contains((2, 1010), started);
+            Assert.Equal(90000, MatchTimer.instance.RealTime);
+            Assert.NotNull(Host.FindActive("ftboll_smoke2(Clone)"));
+        }
+
+        [Fact]
         public void Buttons_keys_and_the_held_joystick_are_sent_as_user_input_with_the_direction_sampled_every_20th_second()
         {
             Hold(InProcessMatch.UserPid); // the shoot and pass buttons can be held
