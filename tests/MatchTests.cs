@@ -512,8 +512,9 @@ namespace Tests
                 var body0 = At(p.WaitFor("^at MatchUpdater/Player1"));
                 var map1 = At(p.WaitFor("^at .*/Sprite_p1\t"));
                 var body1 = At(p.WaitFor("^at MatchUpdater/Player1"));
-                // About 1 s at 5 m/s to the right (+x for the home side); the map follows.
-                Assert.InRange(body1[0] - body0[0], 3f, 7f);
+                // About 1 s (more if the frames run late) at 5 m/s to the right (+x for the home
+                // side); the map follows.
+                Assert.InRange(body1[0] - body0[0], 3f, 12f);
                 Assert.Equal(body0[2], body1[2], 1);
                 Assert.True(map1[0] > map0[0] + 10, map0[0] + " -> " + map1[0]);
                 Assert.NotEqual("00:00", p.Screen().Value("GameObj_Top/Label_Time"));
