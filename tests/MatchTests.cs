@@ -118,19 +118,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataDir);
             handlersBefore = new Dictionary<MatchEventKey, MatchEventDispatcher.CommonEvent>(MatchEventDispatcher.Instance.m_dicEvents);
             Host.Reset();
-            // The start scene as the player makes it.
-            var root = new GameObject("UI Root");
-            var camera = new GameObject("Camera");
-            camera.transform.parent = root.transform;
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>();
-            var anchor = new GameObject("Anchor");
-            anchor.transform.parent = camera.transform;
-            new GameObject("LoadingUI").transform.parent = anchor.transform;
-            UnityEngine.Object.DontDestroyOnLoad(root);
-            var center = new GameObject("GameCenter");
-            UnityEngine.Object.DontDestroyOnLoad(center);
-            center.AddComponent<GameCenter>();
+            Program.StartScene();
             Singleton<PlayerSetting>.Instance.NewGuideId = 3; // a user past the guide
 
             listener.Start();

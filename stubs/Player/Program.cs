@@ -8,7 +8,7 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.Hosting;
 
-static class Program
+public static class Program
 {
     static readonly BlockingCollection<string> lines = new BlockingCollection<string>();
     static double waitUntil;
@@ -38,7 +38,7 @@ static class Program
 
     /// <summary>The start scene as the engine loads it: the UI root with its camera and the
     /// loading screen, then the object holding GameCenter (whose Awake finds the UI root).</summary>
-    static void StartScene()
+    public static void StartScene()
     {
         var root = new GameObject("UI Root");
         var camera = new GameObject("Camera");
