@@ -41,8 +41,8 @@ public class UINewGuide : BaseUI
 
     /// <summary>
     /// Polls the self player's raw input cache while a stick or button step is current. Indices 0
-    /// and 1 count as stick movement and 2 to 4 as button presses. Any positive value completes the
-    /// step.
+    /// and 1 count as stick movement and 2 to 4 as button presses. A stick off centre either way, or
+    /// a button held, completes the step.
     /// </summary>
     private void Update()
     {
@@ -51,7 +51,7 @@ public class UINewGuide : BaseUI
         {
             case NewGuideType.JoyStick:
                 rawDatacache = GetRawDataCache();
-                if(rawDatacache[0] > 0 || rawDatacache[1] > 0)
+                if(rawDatacache[0] != 0 || rawDatacache[1] != 0)
                 {
                     ClosePanel();
                     NewGuideMgr.instance.SetCompleteGuideId(NewGuideType.JoyStick);

@@ -97,7 +97,7 @@ namespace Tests
             Assert.Equal("[f75d00]滑动摇杆[-][000000FF],控制球员移动方向[-]", s.Value("Label_BoardContent"));
 
             p.Send("press GameObj_JoyStickFix");
-            p.Send("drag GameObj_JoyStickFix 60 0");
+            p.Send("drag GameObj_JoyStickFix -60 0"); // to the left: any direction counts
             p.Send("wait 0.3");
             p.Send("release GameObj_JoyStickFix");
             server.WaitFor("<- M_PAUSE_GAME yes=False$");
