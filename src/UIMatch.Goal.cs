@@ -70,6 +70,7 @@ public class UIGoal
 		Singleton<UIManager>.Instance.GetMain<UIMatch>().HideOther();
 		UpdateContent ();
 		bgtween.gameObject.SetActive (false);
+		node.m_Button_SkipGoal.gameObject.SetActive(true);
 		// The handle is kept so skip or end can stop it; starting the countdown replaces it.
 		coroutine = _showgoal ();
 		mainui.StartCoroutine (coroutine);
@@ -95,8 +96,9 @@ public class UIGoal
 		mainui.StopCoroutine (coroutine);
 		goaltween.gameObject.SetActive (false);
 		goal2tween.gameObject.SetActive (false);
-		// Goal_UI_Finish is raised by both skip and normal end; a skip after the sequence ends
-		// raises it again.
+		node.m_Button_SkipGoal.gameObject.SetActive(false);
+		// Goal_UI_Finish is raised by both skip and normal end; the skip button goes with the
+		// sequence, so it is raised once.
 		MatchEventDispatcher.Instance.TrigerEvent(MatchEventKey.Goal_UI_Finish, null);
 	}
 

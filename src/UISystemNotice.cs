@@ -46,7 +46,7 @@ public class UISystemNotice : BaseUI
     public override void OnDestroy()
     {
         base.OnDestroy();
-        TsiU.TSingleton<Game.NetManager>.instance.RegHandler<message.m_system_broadcast_toc>((int)message.MsgType.SystemBroadcast, onBroadcast);
+        TsiU.TSingleton<Game.NetManager>.instance.UnRegHandler<message.m_system_broadcast_toc>((int)message.MsgType.SystemBroadcast, onBroadcast);
     }
 
     void showNotice()

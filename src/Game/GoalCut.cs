@@ -89,6 +89,7 @@ namespace Game
         /// </summary>
         public override void PlayEnd()
         {
+            if (IsFinish) return; // the replay's end after a skip finishes nothing more
             base.PlayEnd();
             IsFinish = true;
             GameCenter.instance.StopCoroutine(coroutine);

@@ -114,11 +114,13 @@ namespace ServerStandIn
             }
         }
 
-        /// <summary>Adds a match's experience to the account's first role (levels up to 10); returns the role.</summary>
+        /// <summary>Adds a match's experience to the account's first role (levels up to 10; an account
+        /// without roles gets one at level 1); returns the role.</summary>
         public Role AddExp(Account a, int reward)
         {
             lock (lk)
             {
+                if (a.Roles.Count == 0) a.Roles.Add(new Role { RoleId = a.Id * 10 + 1, Pos = 1, Level = 1 });
                 Role r = a.Roles[0];
                 r.Exp += reward;
                 while (r.Level < MaxLevel && r.Exp >= Need(r.Level))
