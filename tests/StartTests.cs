@@ -114,4 +114,33 @@ namespace Tests
             }
         }
     }
+    /// <summary>
+    /// The start run in-process as the player starts it, for what the screen does not show.
+    /// </summary>
+    [Collection("UiFrameworkEngine")]
+    public class StartMusicTests
+    {
+        [Fact]
+        public void Start_asks_for_the_menu_music()
+        {
+            var dir = PlayerProcess.NewDataDir();
+            var old = System.Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+            System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+            try
+            {
+                UnityEngine.Hosting.Host.Reset();
+                Program.StartScene();
+                UnityEngine.Hosting.Host.Frame();
+                var back = GameCenter.instance.GetComponent<UnityEngine.AudioSource>();
+                Assert.Equal("Music_menu", back.clip.name);
+                Assert.True(back.loop && back.isPlaying);
+            }
+            finally
+            {
+                UnityEngine.Hosting.Host.Reset();
+                System.Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", old);
+                Directory.Delete(dir, true);
+            }
+        }
+    }
 }
