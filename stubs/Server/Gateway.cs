@@ -2,9 +2,7 @@
 // GW_HEARTBEAT) and its console switches for testing reconnects.
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using message;
 
 namespace ServerStandIn
@@ -28,11 +26,7 @@ namespace ServerStandIn
         {
             lock (links)
             {
-                if (listener != null) return;
-                listener = new TcpListener(IPAddress.Parse(Settings.Host), Settings.GatewayPort);
-                listener.Start();
-                TcpListener l = listener;
-                new Thread(() => Accept(l)) { IsBackground = true }.Start();
+                if (listener == null) listener = Link.Listen("gw", Settings.GatewayPort, links, Serve);
             }
         }
 
@@ -73,20 +67,6 @@ namespace ServerStandIn
             }
         }
 
-        void Accept(TcpListener l)
-        {
-            while (true)
-            {
-                TcpClient c;
-                try { c = l.AcceptTcpClient(); }
-                catch (Exception) { return; } // stopped
-                var link = new Link("gw", c);
-                lock (links) links.Add(link);
-                Program.Log(link.Tag + " connected");
-                new Thread(() => Serve(link)) { IsBackground = true }.Start();
-            }
-        }
-
         void Serve(Link link)
         {
             try
@@ -112,9 +92,6 @@ namespace ServerStandIn
                 }
             }
             catch (Exception) { }
-            link.Close();
-            lock (links) links.Remove(link);
-            Program.Log(link.Tag + " closed");
         }
     }
 }

@@ -47,8 +47,7 @@ namespace ServerStandIn
             }
             if (w.Length >= 2 && w[1] == "refuse")
             {
-                int at = line.IndexOf("refuse", StringComparison.Ordinal) + "refuse".Length;
-                refuseReason = line.Substring(at).Trim();
+                refuseReason = Program.Rest(line, w, 2);
                 return "ok serverlist refuse " + refuseReason;
             }
             return "error usage: serverlist refuse REASON | serverlist ok";

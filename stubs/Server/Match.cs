@@ -40,7 +40,6 @@ namespace ServerStandIn
         bool dash, shortSent;
         int lastPassBy = -1;
         readonly int[] held = new int[2], shoots = new int[2], passes = new int[2];
-        public int Syncs, Pings, Samples; // for the log summary
 
         public Match(Link link, Account acc, string name, GameMode mode)
         {

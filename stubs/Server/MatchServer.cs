@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using message;
@@ -30,14 +29,7 @@ namespace ServerStandIn
 
         public void Up()
         {
-            lock (links)
-            {
-                if (listener != null) return;
-                listener = new TcpListener(IPAddress.Parse(Settings.Host), Settings.MatchPort);
-                listener.Start();
-                TcpListener l = listener;
-                new Thread(() => Accept(l)) { IsBackground = true }.Start();
-            }
+            listener = Link.Listen("match", Settings.MatchPort, links, Serve);
         }
 
         /// <summary>Closes every match link and stops listening.</summary>
@@ -59,20 +51,6 @@ namespace ServerStandIn
         Match[] Matches()
         {
             lock (links) return matches.ToArray();
-        }
-
-        void Accept(TcpListener l)
-        {
-            while (true)
-            {
-                TcpClient c;
-                try { c = l.AcceptTcpClient(); }
-                catch (Exception) { return; } // stopped
-                var link = new Link("match", c);
-                lock (links) links.Add(link);
-                Program.Log(link.Tag + " connected");
-                new Thread(() => Serve(link)) { IsBackground = true }.Start();
-            }
         }
 
         void Serve(Link link)
@@ -108,20 +86,16 @@ namespace ServerStandIn
                         case (int)MessageType.M_PING:
                         {
                             var tos = Wire.Parse<m_server_ping_tos>(body);
-                            if (Program.Verbose) Program.Log(link.Tag + " <- M_PING " + tos.server_ping);
-                            if (match != null) Interlocked.Increment(ref match.Pings);
                             link.Send(cmd, new m_server_ping_toc { server_ping = tos.server_ping }, true);
                             break;
                         }
                         case (int)press.ProtoIndexes.M_UserInput_Tos:
                         {
                             var tos = Wire.Parse<m_userinput_tos>(body);
-                            if (tos.key != 0 || Program.Verbose)
+                            if (tos.key != 0)
                                 Program.Log(string.Format("{0} <- {1} key {2} {3} dir {4:0.00},{5:0.00}", link.Tag, name, tos.key, tos.key_state,
                                     tos.direction?.x ?? 0, tos.direction?.y ?? 0));
-                            if (match == null) break;
-                            Interlocked.Increment(ref match.Samples);
-                            match.Input(tos);
+                            match?.Input(tos);
                             break;
                         }
                         case (int)MessageType.M_PAUSE_GAME:
@@ -150,20 +124,14 @@ namespace ServerStandIn
             {
                 if (!link.Closed) Program.Log(link.Tag + " error " + e.Message);
             }
-            link.Close();
-            lock (links)
-            {
-                links.Remove(link);
-                if (match != null) matches.Remove(match);
-            }
-            Program.Log(link.Tag + " closed");
+            if (match != null) lock (links) matches.Remove(match);
         }
 
-        /// <summary>Every sync interval: step each match and send M_SYNCHRONIZE_STATE; a short summary every 5 s.</summary>
+        /// <summary>Every sync interval: step each match and send M_SYNCHRONIZE_STATE.</summary>
         void Ticks()
         {
             var clock = Stopwatch.StartNew();
-            long next = Settings.SyncInterval, last = 0, nextSummary = 5000;
+            long next = Settings.SyncInterval, last = 0;
             while (true)
             {
                 long wait = next - clock.ElapsedMilliseconds;
@@ -176,17 +144,7 @@ namespace ServerStandIn
                 {
                     m_triggering_event_toc push = m.Step(dt);
                     m.Link.Send((int)MessageType.M_SYNCHRONIZE_STATE, m.Sync(), true);
-                    m.Syncs++;
                     if (push != null) m.Link.Send((int)MessageType.M_TRIGGER, push);
-                }
-                if (now >= nextSummary)
-                {
-                    nextSummary = now + 5000;
-                    foreach (Match m in Matches())
-                    {
-                        Program.Log(string.Format("{0}: {1} sync sent, {2} ping, {3} input; {4}", m.Link.Tag, m.Syncs, m.Pings, m.Samples, m.Status()));
-                        m.Syncs = m.Pings = m.Samples = 0;
-                    }
                 }
             }
         }
@@ -197,21 +155,12 @@ namespace ServerStandIn
             return v;
         }
 
-        static string Rest(string line, string[] w, int from)
-        {
-            // The text after the first `from` words, spaces kept.
-            int at = 0;
-            for (int i = 0; i < from; i++) at = line.IndexOf(w[i], at, StringComparison.Ordinal) + w[i].Length;
-            return line.Substring(at).Trim();
-        }
-
         /// <summary>The match console commands; each applies to every logged-in match.</summary>
         public string Command(string[] w, string line)
         {
             switch (w[0])
             {
                 case "stop": return "ok stop, " + Stop() + " link(s) closed, not listening";
-                case "start": Up(); return "ok start, listening on " + Settings.MatchPort;
                 case "status":
                     return "ok status: " + (Matches().Length == 0 ? "no match" : string.Join("; ", Matches().Select(m => m.Link.Tag + " " + m.Acc.Name + " " + m.Status())));
             }
@@ -238,7 +187,7 @@ namespace ServerStandIn
                     case "end": code = (int)MessageType.M_MATCH_END; msg = m.End(accounts); break;
                     case "kick": code = (int)MessageType.M_KICK_OUT; msg = new m_kicked_out_toc(); break;
                     case "broadcast":
-                        code = (int)MessageType.M_BROADCAST; msg = new m_system_broadcast_toc { content = Rest(line, w, 1) }; break;
+                        code = (int)MessageType.M_BROADCAST; msg = new m_system_broadcast_toc { content = Program.Rest(line, w, 1) }; break;
                     case "trigger": code = (int)MessageType.M_TRIGGER; msg = m.Trigger(Int(w, 1), pid(2)); break;
                     case "eval":
                         code = (int)MessageType.M_EVALUATION; msg = new m_evaluation_event_toc { player_id = pid(1), event_result = Int(w, 2) }; break;
@@ -256,7 +205,7 @@ namespace ServerStandIn
                     {
                         int p = pid(1);
                         if (p == Match.UserPid) throw new ArgumentException("player " + p + " is the user's own");
-                        string name = w[0] == "leave" ? null : Rest(line, w, 2);
+                        string name = w[0] == "leave" ? null : Program.Rest(line, w, 2);
                         if (name == "") throw new ArgumentException("join PLAYER NAME");
                         p_user_info info = m.SetHuman(p, name);
                         if (name != null) { code = (int)MessageType.M_ADD_USER; msg = new m_adduser_toc { user_info = info }; }
@@ -265,8 +214,8 @@ namespace ServerStandIn
                     }
                     default:
                         usage = "error unknown command; commands: goal PLAYER TEAM [ASSIST], half, end, kick, broadcast TEXT, trigger EVENT PLAYER, " +
-                            "eval PLAYER RESULT, anim PLAYER ID, ai on|off, join PLAYER NAME, leave PLAYER, stop, start, status, " +
-                            "serverlist refuse REASON|ok, gw drop|mute on|mute off|badkey on|badkey off|down|up, verbose on|off, quit";
+                            "eval PLAYER RESULT, anim PLAYER ID, ai on|off, join PLAYER NAME, leave PLAYER, stop, status, " +
+                            "serverlist refuse REASON|ok, gw drop|mute on|mute off|badkey on|badkey off|down|up, quit";
                         code = 0; msg = null; break;
                 }
                 if (usage != null) return usage;

@@ -6,18 +6,18 @@ using System.Threading;
 
 namespace ServerStandIn
 {
-    /// <summary>Everything the stand-in is set up with. Ports may be overridden on the command line.</summary>
+    /// <summary>Everything the stand-in is set up with.</summary>
     static class Settings
     {
         public const string Host = "127.0.0.1";
         /// <summary>The sign key, the same key and rule as GameModule's MD5Key.</summary>
         public const string MD5Key = "SIGN_KEY_PLACEHOLDER";
         /// <summary>HTTP /msg and /login: the client's ServerPORT (src/Resources/globalcfg.xml).</summary>
-        public static int HttpPort = 9901;
+        public const int HttpPort = 9901;
         /// <summary>HTTP /get_server_list.php: UIGameNotice asks ServerIP:9903.</summary>
-        public static int ListPort = 9903;
-        public static int GatewayPort = 9905;
-        public static int MatchPort = 9907;
+        public const int ListPort = 9903;
+        public const int GatewayPort = 9905;
+        public const int MatchPort = 9907;
         public static string DataPath;
 
         public const int SyncInterval = 200;      // ms between two M_SYNCHRONIZE_STATE
@@ -33,7 +33,6 @@ namespace ServerStandIn
 
     static class Program
     {
-        public static bool Verbose;
         static readonly object logLock = new object();
 
         public static void Log(string line)
@@ -41,23 +40,17 @@ namespace ServerStandIn
             lock (logLock) Console.WriteLine(line);
         }
 
-        static int Main(string[] args)
+        /// <summary>The text of a console line after its first `from` words, spaces kept.</summary>
+        public static string Rest(string line, string[] w, int from)
         {
-            for (int i = 0; i + 1 < args.Length; i += 2)
-            {
-                string v = args[i + 1];
-                switch (args[i])
-                {
-                    case "--http": Settings.HttpPort = int.Parse(v); break;
-                    case "--list": Settings.ListPort = int.Parse(v); break;
-                    case "--gw": Settings.GatewayPort = int.Parse(v); break;
-                    case "--match": Settings.MatchPort = int.Parse(v); break;
-                    case "--data": Settings.DataPath = v; break;
-                    default: Console.Error.WriteLine("usage: Server [--http P] [--list P] [--gw P] [--match P] [--data DIR]"); return 2;
-                }
-            }
-            if (string.IsNullOrEmpty(Settings.DataPath))
-                Settings.DataPath = Environment.GetEnvironmentVariable("SERVER_DATA_PATH");
+            int at = 0;
+            for (int i = 0; i < from; i++) at = line.IndexOf(w[i], at, StringComparison.Ordinal) + w[i].Length;
+            return line.Substring(at).Trim();
+        }
+
+        static int Main()
+        {
+            Settings.DataPath = Environment.GetEnvironmentVariable("SERVER_DATA_PATH");
             if (string.IsNullOrEmpty(Settings.DataPath))
                 Settings.DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "FootballServerStandIn");
 
@@ -92,10 +85,6 @@ namespace ServerStandIn
                             break;
                         case "gw":
                             reply = gateway.Command(w);
-                            break;
-                        case "verbose":
-                            Verbose = w.Length > 1 && w[1] == "on";
-                            reply = "ok verbose " + (Verbose ? "on" : "off");
                             break;
                         default:
                             reply = match.Command(w, line);

@@ -1,10 +1,13 @@
 // The game server stand-in, not the real game server. This file: the frames (3-byte LE body
-// length, flag byte 0, 2-byte LE message number, protobuf body), the sign and one TCP link.
+// length, flag byte 0, 2-byte LE message number, protobuf body), the sign and the TCP links.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using message;
 using ProtoBuf;
 using ProtoBuf.Meta;
@@ -67,7 +70,6 @@ namespace ServerStandIn
         public static string Name(int cmd)
         {
             if (cmd == (int)press.ProtoIndexes.M_UserInput_Tos) return "M_UserInput_Tos";
-            if (cmd == (int)ERROR_TYPE.MSG_ERROR) return "MSG_ERROR";
             return Enum.IsDefined(typeof(MessageType), cmd) ? ((MessageType)cmd).ToString() : cmd.ToString();
         }
     }
@@ -89,20 +91,46 @@ namespace ServerStandIn
             Tag = tag + " " + client.Client.RemoteEndPoint;
         }
 
-        /// <summary>Sends one frame; quiet frames are only logged in verbose mode.</summary>
-        public bool Send(int cmd, object body, bool quiet = false)
+        /// <summary>Listens on the port; each connection becomes a Link in links, served by serve on its
+        /// own thread, then closed and taken out. Stop the listener to stop accepting.</summary>
+        public static TcpListener Listen(string tag, int port, List<Link> links, Action<Link> serve)
         {
-            if (!quiet || Program.Verbose) Program.Log(Tag + " -> " + Wire.Name(cmd));
+            var listener = new TcpListener(IPAddress.Parse(Settings.Host), port);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient c;
+                    try { c = listener.AcceptTcpClient(); }
+                    catch (Exception) { return; } // stopped
+                    var link = new Link(tag, c);
+                    lock (links) links.Add(link);
+                    Program.Log(link.Tag + " connected");
+                    new Thread(() =>
+                    {
+                        serve(link);
+                        link.Close();
+                        lock (links) links.Remove(link);
+                        Program.Log(link.Tag + " closed");
+                    }) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        /// <summary>Sends one frame; quiet frames (the sync stream, ping answers) are not logged.</summary>
+        public void Send(int cmd, object body, bool quiet = false)
+        {
+            if (!quiet) Program.Log(Tag + " -> " + Wire.Name(cmd));
             try
             {
                 byte[] f = Wire.Frame(cmd, body);
                 lock (sendLock) Stream.Write(f, 0, f.Length);
-                return true;
             }
             catch (Exception)
             {
                 Close();
-                return false;
             }
         }
 
