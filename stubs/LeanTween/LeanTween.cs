@@ -33,37 +33,14 @@ public class LeanTween : MonoBehaviour
 
     void Update()
     {
-        if (mPending.Count == 0) return;
         float dt = Time.deltaTime;
-        List<LTDescr> due = null;
-        for (int i = mPending.Count - 1; i >= 0; i--)
+        foreach (LTDescr d in mPending.ToArray())
         {
-            LTDescr d = mPending[i];
-            if (d.cancelled)
-            {
-                mPending.RemoveAt(i);
-                continue;
-            }
             d.timeLeft -= dt;
-            if (d.timeLeft <= 0f)
-            {
-                mPending.RemoveAt(i);
-                if (due == null) due = new List<LTDescr>();
-                due.Insert(0, d);
-            }
+            if (d.timeLeft > 0f && !d.cancelled) continue;
+            mPending.Remove(d);
+            if (!d.cancelled) d.action();
         }
-        if (due == null) return;
-        foreach (LTDescr d in due)
-        {
-            if (d.cancelled) continue;
-            d.cancelled = true;
-            if (d.action != null) d.action();
-        }
-    }
-
-    void OnDestroy()
-    {
-        if (mRunner == this) mRunner = null;
     }
 }
 

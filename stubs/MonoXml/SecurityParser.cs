@@ -24,10 +24,6 @@ namespace Mono.Xml
         private static SecurityElement Build(XmlElement node)
         {
             SecurityElement element = new SecurityElement(node.Name);
-            foreach (XmlAttribute a in node.Attributes)
-            {
-                element.AddAttribute(a.Name, SecurityElement.Escape(a.Value));
-            }
             string text = null;
             foreach (XmlNode child in node.ChildNodes)
             {
@@ -35,7 +31,7 @@ namespace Mono.Xml
                 {
                     element.AddChild(Build((XmlElement)child));
                 }
-                else if (child is XmlText || child is XmlCDataSection)
+                else if (child is XmlText)
                 {
                     text += child.Value;
                 }

@@ -10,40 +10,13 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Seconds from start to end.</summary>
     public float duration = 1f;
 
-    /// <summary>Seconds to wait after each Play before moving.</summary>
-    public float delay = 0f;
-
-    /// <summary>UIPlayTween plays only the tweens of its own group.</summary>
-    public int tweenGroup = 0;
-
     float mFactor;
     bool mForward = true;
-    float mDelayLeft;
-    bool mPlayed;
-
-    /// <summary>0 at the start, 1 at the end; setting it samples at once.</summary>
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set
-        {
-            mFactor = value < 0f ? 0f : (value > 1f ? 1f : value);
-            Sample(mFactor, false);
-        }
-    }
-
-    /// <summary>True while moving towards the end.</summary>
-    public bool isForward
-    {
-        get { return mForward; }
-    }
 
     /// <summary>Plays from where it is, towards the end (true) or the start (false).</summary>
     public void Play(bool forward)
     {
         mForward = forward;
-        mDelayLeft = delay;
-        mPlayed = true;
         enabled = true;
     }
 
@@ -52,81 +25,33 @@ public abstract class UITweener : MonoBehaviour
         Play(true);
     }
 
-    public void PlayReverse()
-    {
-        Play(false);
-    }
-
-    /// <summary>Back to the start of the current direction, sampled at once.</summary>
+    /// <summary>Back to the start of the current direction, applied at once.</summary>
     public void ResetToBeginning()
     {
-        mDelayLeft = delay;
-        tweenFactor = mForward ? 0f : 1f;
-    }
-
-    void Start()
-    {
-        // A tween that is enabled from the start plays forward, as NGUI's do.
-        if (!mPlayed)
-        {
-            mDelayLeft = delay;
-            mPlayed = true;
-        }
+        mFactor = mForward ? 0f : 1f;
+        OnUpdate(mFactor);
     }
 
     void Update()
     {
-        float dt = Time.deltaTime;
-        if (mDelayLeft > 0f)
-        {
-            mDelayLeft -= dt;
-            if (mDelayLeft > 0f) return;
-            dt = -mDelayLeft;
-            mDelayLeft = 0f;
-        }
-        float step = duration > 0f ? dt / duration : 1f;
-        mFactor += mForward ? step : -step;
-        bool finished = mForward ? mFactor >= 1f : mFactor <= 0f;
-        if (finished)
-        {
-            mFactor = mForward ? 1f : 0f;
-            Sample(mFactor, true);
-            enabled = false;
-        }
-        else
-        {
-            Sample(mFactor, false);
-        }
+        float step = duration > 0f ? Time.deltaTime / duration : 1f;
+        mFactor = Mathf.Clamp01(mFactor + (mForward ? step : -step));
+        OnUpdate(mFactor);
+        if (mFactor == (mForward ? 1f : 0f)) enabled = false;
     }
 
     /// <summary>Applies the tween at a factor.</summary>
-    public void Sample(float factor, bool isFinished)
-    {
-        OnUpdate(factor, isFinished);
-    }
-
-    protected abstract void OnUpdate(float factor, bool isFinished);
+    protected abstract void OnUpdate(float factor);
 }
 
-/// <summary>Moves its object's local (or world) position from `from` to `to`.</summary>
+/// <summary>Moves its object's local position from `from` to `to`.</summary>
 public class TweenPosition : UITweener
 {
     public Vector3 from;
     public Vector3 to;
-    public bool worldSpace = false;
 
-    public Vector3 value
+    protected override void OnUpdate(float factor)
     {
-        get { return worldSpace ? transform.position : transform.localPosition; }
-        set
-        {
-            if (worldSpace) transform.position = value;
-            else transform.localPosition = value;
-        }
-    }
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        value = from * (1f - factor) + to * factor;
+        transform.localPosition = from * (1f - factor) + to * factor;
     }
 }

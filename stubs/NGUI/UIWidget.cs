@@ -4,25 +4,13 @@ using UnityEngine;
 /// <summary>Base of the drawn widgets: holds a colour only.</summary>
 public class UIWidget : MonoBehaviour
 {
-    Color mColor = new Color(1f, 1f, 1f, 1f);
-
-    public Color color
-    {
-        get { return mColor; }
-        set { mColor = value; }
-    }
+    public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
 }
 
 /// <summary>Text as the client sets it, NGUI colour markup and newlines included, read back unchanged.</summary>
 public class UILabel : UIWidget
 {
-    string mText = "";
-
-    public string text
-    {
-        get { return mText; }
-        set { mText = value; }
-    }
+    public string text { get; set; } = "";
 }
 
 /// <summary>A sprite by name; there is no atlas lookup.</summary>

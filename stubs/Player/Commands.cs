@@ -32,7 +32,7 @@ static class Commands
 
     static bool One(string line, ref double waitUntil)
     {
-        if (line.Length == 0 || line.StartsWith("#")) return false;
+        if (line.Length == 0) return false;
         int sp = line.IndexOf(' ');
         string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
         switch (cmd)

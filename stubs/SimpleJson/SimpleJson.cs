@@ -1,5 +1,4 @@
 // Stand-in for the SimpleJson library (not SimpleJson): parsing is handed on to System.Text.Json.
-using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -9,7 +8,7 @@ namespace SimpleJson
     /// A JSON object that keeps its members in the order they were read or set, so that members
     /// can also be read by position.
     /// </summary>
-    public class JsonObject : IDictionary<string, object>
+    public class JsonObject
     {
         private readonly List<KeyValuePair<string, object>> members = new List<KeyValuePair<string, object>>();
 
@@ -48,26 +47,9 @@ namespace SimpleJson
             return members.FindIndex(m => m.Key == key);
         }
 
-        public ICollection<string> Keys { get { return members.ConvertAll(m => m.Key); } }
-        public ICollection<object> Values { get { return members.ConvertAll(m => m.Value); } }
-        public int Count { get { return members.Count; } }
-        public bool IsReadOnly { get { return false; } }
-        public void Add(string key, object value) { this[key] = value; }
-        public void Add(KeyValuePair<string, object> item) { this[item.Key] = item.Value; }
-        public bool ContainsKey(string key) { return IndexOf(key) >= 0; }
-        public bool Contains(KeyValuePair<string, object> item) { return ContainsKey(item.Key); }
-        public bool Remove(string key) { return members.RemoveAll(m => m.Key == key) > 0; }
-        public bool Remove(KeyValuePair<string, object> item) { return Remove(item.Key); }
-        public void Clear() { members.Clear(); }
-        public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) { members.CopyTo(array, arrayIndex); }
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() { return members.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return members.GetEnumerator(); }
-
-        public bool TryGetValue(string key, out object value)
+        public bool ContainsKey(string key)
         {
-            int i = IndexOf(key);
-            value = i < 0 ? null : members[i].Value;
-            return i >= 0;
+            return IndexOf(key) >= 0;
         }
     }
 

@@ -19,10 +19,6 @@ namespace TsiU
 
         readonly List<TILoggerListener> _listeners = new List<TILoggerListener>();
 
-        public void Init()
-        {
-        }
-
         /// <summary>Forgets the listeners.</summary>
         public void Uninit()
         {
