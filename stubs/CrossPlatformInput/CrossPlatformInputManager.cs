@@ -13,13 +13,11 @@ namespace UnityStandardAssets.CrossPlatformInput
         static HashSet<string> nextDown = new HashSet<string>(), nextUp = new HashSet<string>();
 
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetButtonUp(string name) => up.Contains(name);
 
         public static void SetAxis(string name, float value) { axes[name] = value; }
-        public static void SetAxisZero(string name) { axes[name] = 0; }
         public static void SetButtonDown(string name) { held.Add(name); nextDown.Add(name); }
         public static void SetButtonUp(string name) { held.Remove(name); nextUp.Add(name); }
 

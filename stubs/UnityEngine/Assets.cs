@@ -19,18 +19,12 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
             renderQueue = source.renderQueue;
-            mainTexture = source.mainTexture;
         }
         public int renderQueue { get; set; } = 2000;
-        public Texture mainTexture { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        /// <summary>True for the standard "_Color" and "_MainTex", and for anything set before.</summary>
-        public bool HasProperty(string name) => name == "_Color" || name == "_MainTex" || colors.ContainsKey(name) || floats.ContainsKey(name);
+        /// <summary>True for the standard "_Color", and for anything set before.</summary>
+        public bool HasProperty(string name) => name == "_Color" || colors.ContainsKey(name) || floats.ContainsKey(name);
         public void SetColor(string name, Color color) { colors[name] = color; }
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
-        internal override Object CloneAsset() => new Material(this);
     }
 
     public class Mesh : Object
@@ -39,7 +33,6 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
-        public void Clear() { vertices = normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
         /// <summary>Per-vertex normals: the sum of the adjacent faces' normals, normalised.</summary>
         public void RecalculateNormals()
         {
@@ -57,8 +50,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
     public class Texture2D : Texture
     {
@@ -66,23 +59,17 @@ namespace UnityEngine
     }
     public class RenderTexture : Texture
     {
-        public int depth { get; set; }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        internal TextAsset(byte[] data) { this.data = data ?? new byte[0]; }
-        public byte[] bytes => (byte[])data.Clone();
+        internal TextAsset(byte[] data) { this.data = data; }
         public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
-        public override string ToString() => text;
     }
 
-    public class AudioClip : Object
-    {
-        public float length { get; internal set; }
-    }
+    public class AudioClip : Object { }
 
     public class RuntimeAnimatorController : Object { }
 
@@ -92,7 +79,6 @@ namespace UnityEngine
         public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
         public Object LoadAsset(string name) => null;
         public string[] GetAllAssetNames() => new string[0];
-        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
     public class AssetBundleManifest : Object
     {
@@ -103,59 +89,42 @@ namespace UnityEngine
     /// regard to case, any extension. Views give prefabs (not scene objects).</summary>
     public static class Resources
     {
-        internal static string root;
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-        static readonly string[] order = { ".view", ".xml", ".txt", ".json", ".bytes", ".controller", ".mat", ".png", ".jpg", ".wav", ".ogg", ".mp3" };
 
-        internal static string Root => root ?? Path.Combine(AppContext.BaseDirectory, "Resources");
         internal static void Reset() { cache.Clear(); }
 
         /// <summary>The file for a resource path, or null.</summary>
-        internal static string Locate(string path, params string[] exts)
+        internal static string Locate(string path)
         {
-            var segs = path.Replace('\\', '/').Trim('/').Split('/').Where(s => s.Length > 0).ToArray();
-            if (segs.Length == 0 || !Directory.Exists(Root)) return null;
-            IEnumerable<string> dirs = new[] { Root };
+            var segs = path.Split('/');
+            IEnumerable<string> dirs = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
             for (int i = 0; i < segs.Length - 1; i++)
             {
                 var seg = segs[i];
                 dirs = dirs.SelectMany(Directory.EnumerateDirectories)
-                    .Where(d => string.Equals(Path.GetFileName(d), seg, StringComparison.OrdinalIgnoreCase)).OrderBy(d => d, StringComparer.Ordinal).ToList();
+                    .Where(d => string.Equals(Path.GetFileName(d), seg, StringComparison.OrdinalIgnoreCase)).ToList();
             }
             var last = segs[segs.Length - 1];
-            var files = dirs.SelectMany(Directory.EnumerateFiles)
-                .Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), last, StringComparison.OrdinalIgnoreCase))
-                .Where(f => exts.Length == 0 || exts.Contains(Path.GetExtension(f).ToLowerInvariant()))
-                .OrderBy(f => { int i = Array.IndexOf(order, Path.GetExtension(f).ToLowerInvariant()); return i < 0 ? 99 : i; })
-                .ThenBy(f => f, StringComparer.Ordinal);
-            return files.FirstOrDefault();
+            return dirs.SelectMany(Directory.EnumerateFiles)
+                .FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), last, StringComparison.OrdinalIgnoreCase));
         }
 
         public static Object Load(string path)
         {
-            if (string.IsNullOrEmpty(path)) return null;
             var file = Locate(path);
             if (file == null) return null;
-            if (cache.TryGetValue(file, out var hit) && hit != null) return hit;
-            var name = Path.GetFileNameWithoutExtension(file);
+            if (cache.TryGetValue(file, out var hit)) return hit;
             Object o;
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
                 case ".view": o = ViewFile.BuildPrefab(file); break;
-                case ".png": case ".jpg": o = new Texture2D(0, 0); break;
-                case ".wav": case ".ogg": case ".mp3": o = new AudioClip(); break;
+                case ".png": o = new Texture2D(0, 0); break;
+                case ".wav": o = new AudioClip(); break;
                 case ".controller": o = new RuntimeAnimatorController(); break;
-                case ".mat": o = new Material(); break;
                 default: o = new TextAsset(File.ReadAllBytes(file)); break;
             }
-            if (!(o is GameObject)) o.name = name;
+            if (!(o is GameObject)) o.name = Path.GetFileNameWithoutExtension(file);
             return cache[file] = o;
         }
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            var o = Load(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 }

@@ -6,121 +6,97 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
-    /// <summary>A plain projection onto the screen (Screen.width x Screen.height, or the target texture).</summary>
+    /// <summary>A plain perspective projection onto the screen (Screen.width x Screen.height, or the target texture).</summary>
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
+        public float nearClipPlane => 0.3f;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
+        public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
         int W => targetTexture != null ? targetTexture.width : Screen.width;
         int H => targetTexture != null ? targetTexture.height : Screen.height;
-        public int pixelWidth => (int)(W * rect.width);
-        public int pixelHeight => (int)(H * rect.height);
-        public float aspect => pixelHeight == 0 ? 1 : pixelWidth / (float)pixelHeight;
+        float Aspect => H == 0 ? 1 : W / (float)H;
 
-        float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+        float HalfHeight(float z) => z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
         /// <summary>x, y in 0..1 across the view; z is the distance in front of the camera.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float hy = HalfHeight(l.z), hx = hy * aspect;
+            float hy = HalfHeight(l.z), hx = hy * Aspect;
             return new Vector3(0.5f + l.x / (2 * hx), 0.5f + l.y / (2 * hy), l.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 position)
+        Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float hy = HalfHeight(position.z), hx = hy * aspect;
+            float hy = HalfHeight(position.z), hx = hy * Aspect;
             var l = new Vector3((position.x - 0.5f) * 2 * hx, (position.y - 0.5f) * 2 * hy, position.z);
             return transform.position + transform.rotation * l;
         }
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var v = WorldToViewportPoint(position);
-            return new Vector3(rect.x * W + v.x * pixelWidth, rect.y * H + v.y * pixelHeight, v.z);
+            return new Vector3(v.x * W, v.y * H, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3((p.x - rect.x * W) / pixelWidth, (p.y - rect.y * H) / pixelHeight, p.z);
+        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(new Vector3(position.x / W, position.y / H, position.z));
         public Ray ViewportPointToRay(Vector3 position)
         {
             var o = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(o, orthographic ? transform.forward : o - transform.position);
+            return new Ray(o, o - transform.position);
         }
-        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
     }
 
     public class Renderer : Component
     {
-        Material shared, own;
+        Material own;
         int ownerId;
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => own ?? shared; set { shared = value; own = null; } }
-        /// <summary>The renderer's own copy of its material, made on first use.</summary>
+        /// <summary>The renderer's own copy of its material, made on first use (and again in a copy
+        /// made by Instantiate).</summary>
         public Material material
         {
             get
             {
                 if (own == null || ownerId != id)
                 {
-                    var src = own ?? shared;
-                    own = src == null ? new Material() : new Material(src);
+                    own = own == null ? new Material() : new Material(own);
                     ownerId = id;
                 }
                 return own;
             }
-            set { shared = value; own = value; ownerId = id; }
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class MeshFilter : Component
     {
-        public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
+        Mesh m;
+        public Mesh mesh { get => m ??= new Mesh(); set => m = value; }
     }
 
     public class ParticleSystem : Component
     {
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { particleCount = 0; }
         public void Emit(int count) { particleCount += count; }
     }
 
     public class AudioSource : Behaviour
     {
-        float startedAt;
         bool playing;
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        /// <summary>From Play until Stop; a non-looping clip of known length also ends after that length.</summary>
-        public bool isPlaying => playing && clip != null && (loop || clip.length <= 0 || Time.time < startedAt + clip.length / Math.Max(pitch, 0.01f));
-        public void Play() { playing = true; startedAt = Time.time; }
+        /// <summary>From Play until Stop (clips have no length here).</summary>
+        public bool isPlaying => playing && clip != null;
+        public void Play() { playing = true; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
@@ -130,10 +106,8 @@ namespace UnityEngine
         internal float time;
         public int shortNameHash => shortHash;
         public int fullPathHash => fullHash;
-        public int nameHash => fullHash;
         /// <summary>Every state is a one-second clip: the integer part counts the loops.</summary>
         public float normalizedTime => time;
-        public float length => fullHash == 0 ? 0 : 1;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == shortHash || h == fullHash; }
     }
 
@@ -159,7 +133,7 @@ namespace UnityEngine
         public static int StringToHash(string name)
         {
             uint crc = 0xFFFFFFFF;
-            foreach (var b in Encoding.UTF8.GetBytes(name ?? ""))
+            foreach (var b in Encoding.UTF8.GetBytes(name))
             {
                 crc ^= b;
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
@@ -175,8 +149,8 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime = float.NegativeInfinity) => Play(Learn(stateName, layer), layer, normalizedTime);
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(string stateName, int layer, float normalizedTime) => Play(Learn(stateName, layer), layer, normalizedTime);
+        public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             if (layer < 0) layer = 0;
             (int, int) k;
@@ -187,9 +161,9 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime) && cur.shortHash == s && cur.fullHash != 0) return;
             layers[layer] = new AnimatorStateInfo { shortHash = s, fullHash = f, time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime };
         }
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
+        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) =>
             Play(stateName, layer, normalizedTime);
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
+        public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime) =>
             Play(stateNameHash, layer, normalizedTime);
 
         public bool IsInTransition(int layerIndex) => false;
@@ -199,13 +173,12 @@ namespace UnityEngine
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
 
         /// <summary>Advances the states by deltaTime * speed (the engine does it every frame too).</summary>
-        public void Update(float deltaTime) => Advance(deltaTime);
-        internal void Advance(float dt)
+        public void Update(float deltaTime)
         {
             foreach (var l in new List<int>(layers.Keys))
             {
                 var i = layers[l];
-                i.time += dt * speed;
+                i.time += deltaTime * speed;
                 layers[l] = i;
             }
         }

@@ -52,10 +52,10 @@ namespace UnityEngine
             return m != null && m.GetParameters().Length == 0 ? m : null;
         }
 
-        internal static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+        internal static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null); }
-            catch (Exception e) { LogException(e); return null; }
+            try { m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null); }
+            catch (Exception e) { LogException(e); }
         }
 
         internal static void Message(MonoBehaviour mb, string name)
@@ -63,8 +63,7 @@ namespace UnityEngine
             if (mb.destroyed) return;
             var m = Life(mb, name);
             if (m == null) return;
-            var r = Invoke(mb, m, NoArgs);
-            if (r is IEnumerator e && name == "Start") StartCoroutine(mb, e, null);
+            Invoke(mb, m, NoArgs);
         }
 
         internal static void LogException(Exception e)
@@ -89,11 +88,6 @@ namespace UnityEngine
                 if (ps.Length == 1)
                 {
                     var pt = ps[0].ParameterType;
-                    if (arg != null && !pt.IsInstanceOfType(arg))
-                    {
-                        Debug.LogError("SendMessage " + name + ": argument " + arg.GetType().Name + " does not fit " + pt.Name);
-                        continue;
-                    }
                     args = new[] { arg ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
                 }
                 Invoke(mb, m, args);
@@ -105,12 +99,8 @@ namespace UnityEngine
 
         internal static Component AddComponent(GameObject go, Type t)
         {
-            if (t == typeof(Transform)) return go.transform;
-            if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)
-                throw new ArgumentException("AddComponent: " + t + " is not a component type");
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req).autoAdded = true;
+                if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
             var c = Create(go, t);
             go.components.Add(c);
             if (go.live)
@@ -126,11 +116,6 @@ namespace UnityEngine
             var prev = constructing;
             constructing = go;
             try { return (Component)Activator.CreateInstance(t, true); }
-            catch (TargetInvocationException e) when (e.InnerException != null)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
-            }
             finally { constructing = prev; }
         }
 
@@ -220,80 +205,56 @@ namespace UnityEngine
             if (!pendingDestroy.Contains(o)) pendingDestroy.Add(o);
         }
 
+        /// <summary>Every caller destroys a GameObject: its whole subtree goes.</summary>
         internal static void DestroyNow(Object o)
         {
-            if ((object)o == null || o.destroyed) return;
-            if (o is GameObject go)
+            if (!(o is GameObject go) || go.destroyed) return;
+            var all = new List<GameObject>();
+            Subtree(go, all);
+            foreach (var g in all)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour mb) { Disable(mb); StopCoroutines(mb, x => true); }
+            foreach (var g in all)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Message(mb, "OnDestroy");
+            if (go.destroyed) return;
+            var p = go.transform.parentT;
+            if (p != null) p.children.Remove(go.transform); else roots.Remove(go);
+            foreach (var g in all)
             {
-                var all = new List<GameObject>();
-                Subtree(go, all);
-                foreach (var g in all)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour mb) { Disable(mb); StopCoroutines(mb, x => true); }
-                foreach (var g in all)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Message(mb, "OnDestroy");
-                if (go.destroyed) return;
-                var p = go.transform.parentT;
-                if (p != null) p.children.Remove(go.transform); else roots.Remove(go);
-                foreach (var g in all)
-                {
-                    g.destroyed = true;
-                    g.activeSent = false;
-                    foreach (var c in g.components) c.destroyed = true;
-                }
+                g.destroyed = true;
+                g.activeSent = false;
+                foreach (var c in g.components) c.destroyed = true;
             }
-            else if (o is Transform) Debug.LogError("Destroying the transform component is not allowed.");
-            else if (o is Component c)
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    StopCoroutines(mb, x => true);
-                    if (mb.awoken) Message(mb, "OnDestroy");
-                }
-                c.gameObject?.components.Remove(c);
-                c.destroyed = true;
-            }
-            else o.destroyed = true;
         }
 
         // ---- instantiate ----
 
         internal static Object Instantiate(Object original)
         {
-            if ((object)original == null || original.destroyed)
+            if (!(original is GameObject src) || src.destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject || original is Component)
+            var map = new Dictionary<Object, Object>();
+            var root = CopyTree(src, null, map);
+            root.name = src.name + "(Clone)";
+            root.transform.lp = src.transform.position;
+            root.transform.lr = src.transform.rotation;
+            var pairs = map.Where(kv => kv.Key is GameObject).ToList();
+            foreach (var kv in pairs)
             {
-                var map = new Dictionary<Object, Object>();
-                var src = original as GameObject ?? ((Component)original).gameObject;
-                var root = CopyTree(src, null, map);
-                root.name = src.name + "(Clone)";
-                root.transform.lp = src.transform.position;
-                root.transform.lr = src.transform.rotation;
-                root.transform.ls = src.transform.localScale;
-                var pairs = map.Where(kv => kv.Key is GameObject).ToList();
-                foreach (var kv in pairs)
+                var dst = (GameObject)kv.Value;
+                foreach (var sc in ((GameObject)kv.Key).components)
                 {
-                    var dst = (GameObject)kv.Value;
-                    foreach (var sc in ((GameObject)kv.Key).components)
-                    {
-                        if (sc is Transform) continue;
-                        var dc = Create(dst, sc.GetType());
-                        dc.autoAdded = sc.autoAdded;
-                        dst.components.Add(dc);
-                        map[sc] = dc;
-                    }
+                    if (sc is Transform) continue;
+                    var dc = Create(dst, sc.GetType());
+                    dst.components.Add(dc);
+                    map[sc] = dc;
                 }
-                foreach (var kv in map.ToList())
-                    if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
-                MakeLive(new[] { root });
-                return map[original];
             }
-            var copy = original.CloneAsset();
-            copy.name = original.name + "(Clone)";
-            return copy;
+            foreach (var kv in map.ToList())
+                if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
+            MakeLive(new[] { root });
+            return root;
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
@@ -312,7 +273,7 @@ namespace UnityEngine
             || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(object);
 
         /// <summary>Fields copied memberwise (delegates and [NonSerialized] left as constructed);
-        /// arrays and collections copied; references into the copied hierarchy remapped.</summary>
+        /// arrays, lists and dictionaries copied; references into the copied hierarchy remapped.</summary>
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             for (var t = src.GetType(); !EngineBase(t); t = t.BaseType)
@@ -351,45 +312,28 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) nd[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
                 return nd;
             }
-            var name = t.GetGenericTypeDefinition().Name;
-            if (name == "HashSet`1" || name == "Queue`1" || name == "LinkedList`1")
-                return Activator.CreateInstance(t, v);
             return v;
         }
 
         // ---- finding ----
 
-        internal static GameObject FindActive(string name, bool pathSuffix)
+        /// <summary>An active scene object by name, or by its '/' path or the end of it.</summary>
+        internal static GameObject FindActive(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool rootOnly = name.StartsWith("/");
-            var path = name.Trim('/');
-            int slash = path.IndexOf('/');
-            foreach (var (p, g) in Walk(true))
-            {
-                if (slash < 0) { if (g.name == path) return g; continue; }
-                if (rootOnly && g.transform.parentT != null) continue;
-                if (g.name == path.Substring(0, slash))
-                {
-                    var t = g.transform.Find(path.Substring(slash + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            if (pathSuffix && slash >= 0)
-                foreach (var (p, g) in Walk(true))
-                    if (p.EndsWith("/" + path)) return g;
+            foreach (var (p, g) in Walk())
+                if (name.Contains('/') ? p == name || p.EndsWith("/" + name) : g.name == name) return g;
             return null;
         }
 
-        /// <summary>Live scene objects depth-first, with their '/' paths.</summary>
-        internal static IEnumerable<(string path, GameObject go)> Walk(bool activeOnly)
+        /// <summary>Active scene objects depth-first, with their '/' paths.</summary>
+        internal static IEnumerable<(string path, GameObject go)> Walk()
         {
             var stack = new Stack<(string, GameObject)>();
             for (int i = roots.Count - 1; i >= 0; i--) stack.Push((roots[i].name, roots[i]));
             while (stack.Count > 0)
             {
                 var (p, g) = stack.Pop();
-                if (g.destroyed || (activeOnly && !g.activeSelf)) continue;
+                if (g.destroyed || !g.activeSelf) continue;
                 yield return (p, g);
                 var ch = g.transform.children;
                 for (int i = ch.Count - 1; i >= 0; i--) stack.Push((p + "/" + ch[i].gameObject.name, ch[i].gameObject));
@@ -398,15 +342,14 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
             if (mb.destroyed || mb.gameObject == null || !mb.gameObject.activeSent)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { routine = routine, owner = mb, methodName = methodName };
+            var c = new Coroutine { routine = routine, owner = mb };
             coroutines.Add(c);
             Step(c);
             return c;
@@ -435,12 +378,6 @@ namespace UnityEngine
                     c.readyFrame = inFrame && !endOfFrame ? Time.frames : Time.frames + 1;
                     break;
                 case WWW w: c.until = () => w.isDone; break;
-                case AsyncOperation op: c.until = () => op.isDone; break;
-                case Coroutine other: c.until = () => other.done; break;
-                case IEnumerator nested:
-                    var sub = StartCoroutine(c.owner, nested, null);
-                    c.until = () => sub == null || sub.done;
-                    break;
             }
         }
 
@@ -460,10 +397,10 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.isEnabled && mb.gameObject.activeSent;
 
-        static void Each(string name, bool needStarted = true)
+        static void Each(string name)
         {
             foreach (var mb in behaviours.ToArray())
-                if (Runs(mb) && (mb.started || !needStarted)) Message(mb, name);
+                if (Runs(mb) && mb.started) Message(mb, name);
         }
 
         static void Starts()
@@ -502,7 +439,7 @@ namespace UnityEngine
                 foreach (var a in animators.ToArray())
                 {
                     if (a.destroyed || !a.isEnabled || !a.gameObject.activeSent) continue;
-                    a.Advance(Time.deltaTime);
+                    a.Update(Time.deltaTime);
                     foreach (var c in a.gameObject.components.ToArray())
                         if (c is MonoBehaviour mb && Runs(mb)) Message(mb, "OnAnimatorMove");
                     a.rootPos = null; a.rootRot = null;

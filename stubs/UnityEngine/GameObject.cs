@@ -10,13 +10,8 @@ namespace UnityEngine
         internal bool live, activeFlag = true, activeSent, dontDestroy;
         readonly Transform tr;
 
-        public GameObject() : this("New Game Object") { }
         /// <summary>A new scene object, at the root, active.</summary>
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool live)
         {
             this.name = name;
@@ -58,11 +53,10 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t) r.Add(t);
             return r.ToArray();
         }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
             var r = new List<T>();
-            Collect(this, includeInactive, r, true);
+            Collect(this, false, r, true);
             return r.Count > 0 ? r[0] : default(T);
         }
         /// <summary>Self first, then the children depth-first; inactive objects only when asked.</summary>
@@ -89,17 +83,11 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        /// <summary>Calls the method of that name (any access, inherited) on every script of the object.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
+        /// <summary>Calls the method of that name (any access, inherited) on every script of the object;
+        /// none is no error (DontRequireReceiver, the only option).</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.Send(this, methodName, value);
 
-        /// <summary>An active scene object by name, or by '/' path ("/A/B" starts at a root).</summary>
-        public static GameObject Find(string name) => Engine.FindActive(name, false);
+        /// <summary>An active scene object by name.</summary>
+        public static GameObject Find(string name) => Engine.FindActive(name);
     }
 }

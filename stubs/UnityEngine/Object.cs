@@ -12,7 +12,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && destroyed);
         public override int GetHashCode() => id;
@@ -31,27 +30,13 @@ namespace UnityEngine
         /// <summary>Destroyed at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        /// <summary>Keeps the root of the object across scene loads.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroy = true;
-        }
-
-        /// <summary>Copy of a plain asset (material, texture...), for Instantiate.</summary>
-        internal virtual Object CloneAsset()
-        {
-            var c = (Object)MemberwiseClone();
-            c.id = ++Engine.nextId;
-            c.destroyed = false;
-            return c;
-        }
+        /// <summary>Keeps the object (every caller passes a root GameObject) across scene loads.</summary>
+        public static void DontDestroyOnLoad(Object target) { ((GameObject)target).dontDestroy = true; }
     }
 
     public class Component : Object
     {
         readonly GameObject go;
-        internal bool autoAdded;
 
         /// <summary>The engine attaches the component before its constructor body runs.</summary>
         public Component() { go = Engine.constructing; }
@@ -61,17 +46,11 @@ namespace UnityEngine
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
     }
 
     public class Behaviour : Component
@@ -80,7 +59,6 @@ namespace UnityEngine
 
         /// <summary>Update and the like run only while enabled; OnEnable/OnDisable follow the flag.</summary>
         public bool enabled { get => isEnabled; set => Engine.SetEnabled(this, value); }
-        public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -88,40 +66,27 @@ namespace UnityEngine
         internal bool awoken, started, enableSent;
 
         /// <summary>Runs the first step now; the rest follows the frame loop.</summary>
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.FindMessage(GetType(), methodName, false);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         /// <summary>Stops the coroutine running this very enumerator; another enumerator is a no-op.</summary>
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-        /// <summary>Stops only the coroutines started by this name.</summary>
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
+        /// <summary>Stops only the coroutines started by this name: none is (they all start from an enumerator).</summary>
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum Space { World = 0, Self = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
+    public enum Space { World = 0 }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }

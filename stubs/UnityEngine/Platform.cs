@@ -8,20 +8,15 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-    }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
-        internal static RuntimePlatform platformValue = RuntimePlatform.LinuxPlayer;
         internal static bool quitRequested;
         static string persistent;
 
-        public static RuntimePlatform platform => platformValue;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
@@ -42,7 +37,7 @@ namespace UnityEngine
         }
         /// <summary>Asks the host to stop after this frame.</summary>
         public static void Quit() { quitRequested = true; }
-        internal static void Reset() { persistent = null; quitRequested = false; targetFrameRate = -1; platformValue = RuntimePlatform.LinuxPlayer; }
+        internal static void Reset() { persistent = null; quitRequested = false; targetFrameRate = -1; }
     }
 
     public static class Debug
@@ -50,7 +45,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message ?? "Null");
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) { Engine.errors++; Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) => Engine.LogException(exception);
     }
 
     public static class SystemInfo
@@ -73,16 +67,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+        public static int width => 1280;
+        public static int height => 720;
     }
 
+    /// <summary>Nothing is drawn, so the level changes nothing.</summary>
     public static class QualitySettings
     {
-        static int level;
-        public static void SetQualityLevel(int index) { level = index; }
-        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) { }
     }
 
     /// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath; written on Save and on quit.</summary>
@@ -91,7 +83,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
@@ -109,19 +100,12 @@ namespace UnityEngine
                 return store;
             }
         }
-        static void Drop(string key) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); }
 
-        public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => S.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => S.Floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => S.Strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) { Drop(key); S.Ints[key] = value; }
-        public static void SetFloat(string key, float value) { Drop(key); S.Floats[key] = value; }
-        public static void SetString(string key, string value) { Drop(key); S.Strings[key] = value ?? ""; }
-        public static void DeleteKey(string key) => Drop(key);
-        public static void DeleteAll() { store = new Store(); }
+        public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Strings.ContainsKey(key);
+        public static int GetInt(string key) => S.Ints.TryGetValue(key, out var v) ? v : 0;
+        public static string GetString(string key) => S.Strings.TryGetValue(key, out var v) ? v : "";
+        public static void SetInt(string key, int value) { S.Ints[key] = value; }
+        public static void SetString(string key, string value) { S.Strings[key] = value ?? ""; }
         public static void Save()
         {
             if (store == null) return;

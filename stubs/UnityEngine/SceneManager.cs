@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string sceneName;
-        public string name => sceneName ?? "";
-        public bool IsValid() => sceneName != null;
+        public string name => sceneName;
     }
 
     public static class SceneManager
@@ -31,25 +30,20 @@ namespace UnityEngine.SceneManagement
             if (loads.Count == 0) return;
             var (op, name) = loads[0];
             if (op.prog < 0.9f - 1e-4f) { op.prog = System.Math.Min(0.9f, op.prog + 0.3f); return; }
-            if (!op.allowSceneActivation) return;
             loads.RemoveAt(0);
             Open(name);
             op.prog = 1;
             op.done = true;
         }
 
-        /// <summary>Destroys the roots not kept by DontDestroyOnLoad (unless additive), then brings the
-        /// scene's roots to life.</summary>
-        internal static List<GameObject> Open(string name, bool additive = false)
+        /// <summary>Destroys the roots not kept by DontDestroyOnLoad, then brings the scene's roots to life.</summary>
+        internal static void Open(string name)
         {
-            if (!additive)
-                foreach (var g in Engine.roots.ToArray())
-                    if (!g.dontDestroy) Engine.DestroyNow(g);
-            var file = Resources.Locate("Scenes/" + name, ".view");
-            var roots = file == null ? new List<GameObject>() : ViewFile.Build(file);
-            if (!additive) active = name;
-            Engine.MakeLive(roots);
-            return roots;
+            foreach (var g in Engine.roots.ToArray())
+                if (!g.dontDestroy) Engine.DestroyNow(g);
+            var file = Resources.Locate("Scenes/" + name);
+            active = name;
+            if (file != null) Engine.MakeLive(ViewFile.Build(file));
         }
 
         internal static void Reset() { active = ""; loads.Clear(); }

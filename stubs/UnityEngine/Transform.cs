@@ -1,10 +1,9 @@
 // Stand-in for the game engine's API (not the engine): Transform, the hierarchy and its maths.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -28,9 +27,8 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value, Vector3.up); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -44,65 +42,45 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        /// <summary>About a world axis (Space.World, the only one).</summary>
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) => rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        public void LookAt(Transform target)
         {
-            if (relativeTo == Space.World) rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-            else localRotation = lr * Quaternion.AngleAxis(angle, axis);
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+            var d = target.position - position;
+            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
         }
 
         /// <summary>Re-parents keeping the world position, rotation and (roughly) scale.</summary>
-        public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
-        public void SetParent(Transform p, bool worldPositionStays)
+        public Transform parent
         {
-            if (ReferenceEquals(p, parentT)) return;
-            for (var t = p; t != null; t = t.parentT)
-                if (t == this) { Debug.LogError("Cannot make a transform a child of itself"); return; }
-            Vector3 wp = position, wsc = lossyScale;
-            Quaternion wr = rotation;
-            var go = gameObject;
-            if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(go);
-            parentT = p;
-            if (p != null) p.children.Add(this); else if (go.live) Engine.roots.Add(go);
-            if (worldPositionStays)
+            get => parentT;
+            set
             {
+                if (ReferenceEquals(value, parentT)) return;
+                Vector3 wp = position, wsc = lossyScale;
+                Quaternion wr = rotation;
+                var go = gameObject;
+                if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(go);
+                parentT = value;
+                if (value != null) value.children.Add(this); else if (go.live) Engine.roots.Add(go);
                 position = wp;
                 rotation = wr;
-                var s = p == null ? Vector3.one : p.lossyScale;
+                var s = value == null ? Vector3.one : value.lossyScale;
                 ls = new Vector3(Div(wsc.x, s.x), Div(wsc.y, s.y), Div(wsc.z, s.z));
+                if (go.live) Engine.Refresh(go);
             }
-            if (go.live) Engine.Refresh(go);
         }
         static float Div(float a, float b) => b == 0 ? a : a / b;
 
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentT) if (t == p) return true;
-            return false;
-        }
         /// <summary>A descendant by name or '/' path of names, active or not; null when none.</summary>
         public Transform Find(string name)
         {
             var cur = this;
             foreach (var seg in name.Split('/'))
             {
-                if (seg.Length == 0) continue;
                 Transform next = null;
                 foreach (var c in cur.children) if (c.gameObject.name == seg) { next = c; break; }
                 if (next == null) return null;
@@ -111,6 +89,5 @@ namespace UnityEngine
             return cur;
         }
         public Transform FindChild(string name) => Find(name);
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 }

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>GET, or POST of a form, run in the background; yield it to wait until isDone.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(60) };
         volatile bool done;
@@ -20,7 +20,7 @@ namespace UnityEngine
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            if (url != null && !url.Contains("://")) url = "http://" + url;
+            if (!url.Contains("://")) url = "http://" + url;
             this.url = url;
             HttpRequestMessage req;
             try
@@ -50,21 +50,17 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => done;
-        public float progress => done ? 1 : 0;
-        /// <summary>Null on success; the status or the failure otherwise.</summary>
-        public string error => done ? err : null;
-        public byte[] bytes => done ? data : new byte[0];
-        public string text => done ? new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF') : "";
-        public void Dispose() { }
+        /// <summary>Null on success; the status or the failure otherwise (read once done).</summary>
+        public string error => err;
+        public byte[] bytes => data;
+        public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
     }
 
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         /// <summary>application/x-www-form-urlencoded body.</summary>
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
     }
 }

@@ -25,10 +25,10 @@ namespace UnityEngine.Hosting
         /// object's scripts, as the UI plug-in does; false when none has it.</summary>
         public static bool Send(GameObject target, string message, object arg = null) => Engine.Send(target, message, arg);
 
-        /// <summary>An active scene object by name, by path from a root, or by the end of its path.</summary>
-        public static GameObject FindActive(string nameOrPath) => Engine.FindActive(nameOrPath, true);
+        /// <summary>An active scene object by name, or by its '/' path or the end of it.</summary>
+        public static GameObject FindActive(string nameOrPath) => Engine.FindActive(nameOrPath);
         /// <summary>Every active scene object, depth-first, with its '/' path.</summary>
-        public static IList<(string path, GameObject go)> AllActive() => Engine.Walk(true).ToList();
+        public static IList<(string path, GameObject go)> AllActive() => Engine.Walk().ToList();
         public static string PathOf(GameObject go)
         {
             var t = go.transform;
@@ -49,13 +49,10 @@ namespace UnityEngine.Hosting
         public static bool QuitRequested => Application.quitRequested;
 
         /// <summary>Opens Resources/Scenes/NAME.view at once: the roots not kept by DontDestroyOnLoad
-        /// go (unless additive) and it becomes the active scene; the view's roots come to life
-        /// (Awake/OnEnable now, Start at the next frame); returns them. A missing view is an empty scene.</summary>
-        public static GameObject[] OpenScene(string name, bool additive = false) => SceneManager.Open(name, additive).ToArray();
+        /// go and it becomes the active scene; the view's roots come to life (Awake/OnEnable now,
+        /// Start at the next frame). A missing view is an empty scene.</summary>
+        public static void OpenScene(string name) => SceneManager.Open(name);
 
-        /// <summary>Where Resources.Load reads (default: "Resources" beside the program).</summary>
-        public static string ResourcesPath { get => Resources.Root; set { Resources.root = value; Resources.Reset(); } }
-        public static RuntimePlatform Platform { get => Application.platformValue; set => Application.platformValue = value; }
         /// <summary>Errors logged and exceptions caught in scripts since the start or Reset.</summary>
         public static int ErrorCount => Engine.errors;
 
@@ -72,7 +69,6 @@ namespace UnityEngine.Hosting
             Application.Reset();
             Resources.Reset();
             Random.Reset();
-            Screen.SetResolution(1280, 720, false);
         }
     }
 }
