@@ -37,7 +37,6 @@ public class UIStartCountdown
     private IEnumerator Countdown(int seconds, bool isHalfTime)
     {
         this.node.GameObj_MatchStart.SetActive(true);
-        this.node.GameObj_CountDown.SetActive(true);
         for (int left = seconds; left > 0; left--)
         {
             this.countLabel.text = left.ToString();

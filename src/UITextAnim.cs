@@ -24,10 +24,6 @@ public class UITextAnim : MonoBehaviour
     }
     private void Update()
     {
-        if (this.Txts == null || this.Txts.Length == 0)
-        {
-            return;
-        }
         this.timer += Time.deltaTime;
         if (this.timer < this.Interval)
         {
@@ -37,9 +33,12 @@ public class UITextAnim : MonoBehaviour
         this.index = (this.index + 1) % this.Txts.Length;
         this.Show();
     }
+    /// <summary>
+    /// Txts may not be set yet: AddComponent enables the label before its owner sets them.
+    /// </summary>
     private void Show()
     {
-        if (this.Txts != null && this.Txts.Length > 0)
+        if (this.Txts != null)
         {
             this.label.text = this.Txts[this.index];
         }

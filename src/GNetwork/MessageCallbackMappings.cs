@@ -23,8 +23,6 @@ namespace GNetwork
 
         internal void Add<T>(int msgNo, MessageHandler<T> handler)
         {
-            if (handler == null)
-                return;
             lock (_map)
             {
                 List<Entry> list;
@@ -41,7 +39,7 @@ namespace GNetwork
             lock (_map)
             {
                 List<Entry> list;
-                if (handler != null && _map.TryGetValue(msgNo, out list))
+                if (_map.TryGetValue(msgNo, out list))
                     list.RemoveAll(e => e.handler.Equals(handler));
             }
         }

@@ -12,7 +12,6 @@ namespace GNetwork
     public class NetPool
     {
         internal const int HeaderSize = 6;
-        const int MaxBodySize = 0xFFFFFF;
 
         readonly NetTCPClient _client;
         readonly ConcurrentQueue<NetPacketRecv> _recv = new ConcurrentQueue<NetPacketRecv>();
@@ -31,11 +30,6 @@ namespace GNetwork
             if (obj != null)
                 ProtoBuf.Serializer.NonGeneric.Serialize(ms, obj);
             int len = (int)ms.Length - HeaderSize;
-            if (len > MaxBodySize || msgNo < 0 || msgNo > 0xFFFF)
-            {
-                Debuger.Log("GNetwork: message " + msgNo + " of " + len + " bytes cannot be framed, dropped", LogColor.Error);
-                return;
-            }
             byte[] frame = ms.ToArray();
             frame[0] = (byte)len;
             frame[1] = (byte)(len >> 8);

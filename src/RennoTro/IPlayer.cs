@@ -1,13 +1,9 @@
 namespace RennoTro
 {
     /// <summary>
-    /// A footballer: an entity with the limits of how fast it can turn and change speed.
+    /// A footballer on the pitch.
     /// </summary>
     public interface IPlayer : IEntity
     {
-        float GetMaxSpeedWhileTurning(float turningAngle);
-        float GetMaxAcceleration(float speed);
-        float GetMaxTurningAngularSpeed(float speed);
-        float GetMaxDeacceleration(float speed);
     }
 }

@@ -1,20 +1,19 @@
-using System.Collections.Generic;
 using GCore;
 
 namespace RennoTro
 {
     /// <summary>
-    /// Motion segments played one after another from a start time on the game clock.
+    /// A motion segment played from a start time on the game clock.
     /// </summary>
     public class MotionPlan
     {
-        private readonly List<MotionSegment> _motions;
+        private readonly MotionSegment _motion;
         private TimeAbs _startGameTime;
 
-        public MotionPlan(TimeAbs startGameTime, params MotionSegment[] motions)
+        public MotionPlan(TimeAbs startGameTime, MotionSegment motion)
         {
             _startGameTime = startGameTime;
-            _motions = new List<MotionSegment>(motions);
+            _motion = motion;
         }
 
         public void SetStartGameTime(TimeAbs t)
@@ -22,27 +21,21 @@ namespace RennoTro
             _startGameTime = t;
         }
 
+        /// <summary>
+        /// The plan's segment; a locomotion plan has one, index 0.
+        /// </summary>
         public MotionSegment GetMotion(int idx)
         {
-            return _motions[idx];
+            return _motion;
         }
 
         /// <summary>
-        /// The state at game time t: before the start it is the first segment's start state,
-        /// after the last segment it stays at that segment's end state. The result is a new
-        /// object each call.
+        /// The segment's state (MotionSegment.Predict) at game time t, counted from the plan's
+        /// start. The result is a new object each call.
         /// </summary>
         public void PredictMotion(out SpatialAttributes sa, TimeAbs t)
         {
-            float elapsed = t - _startGameTime;
-            int last = _motions.Count - 1;
-            int i = 0;
-            while (i < last && elapsed > _motions[i].Duration)
-            {
-                elapsed -= _motions[i].Duration;
-                ++i;
-            }
-            sa = _motions[i].Predict(elapsed);
+            sa = _motion.Predict(t - _startGameTime);
         }
     }
 }

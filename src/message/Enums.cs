@@ -56,10 +56,9 @@ namespace message
         Free4v4 = 2,
     }
 
-    /// <summary>NONE is what a direction-only input (key 0) carries.</summary>
+    /// <summary>A direction-only input (key 0) leaves it at 0.</summary>
     public enum KeyState
     {
-        NONE = 0,
         DOWN = 1,
         UP = 2,
     }

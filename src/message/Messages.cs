@@ -308,7 +308,7 @@ namespace message
     {
         /// <summary>Stick direction relative to the camera; y is the world z.</summary>
         [ProtoMember(1)] public p_vector2 direction;
-        /// <summary>2..4 = ACTION1..3; 0 = a direction sample (key_state NONE).</summary>
+        /// <summary>2..4 = ACTION1..3; 0 = a direction sample (key_state left 0).</summary>
         [ProtoMember(2)] public int key;
         [ProtoMember(3)] public KeyState key_state;
     }
