@@ -14,18 +14,13 @@ using Xunit;
 
 namespace Tests
 {
-    [CollectionDefinition("ComeBackEngine", DisableParallelization = true)]
-    public class ComeBackEngineCollection
-    {
-    }
-
     /// <summary>
     /// The rules issue 11's jobs rest on, in-process: how GameModule splits the SDK's login reply
     /// (through its LoginComplete listener), and the gateway reconnect counts of SendHeartPack and
     /// OnConnectedGWAddr, against a TcpListener playing a gateway that never answers. GameCenter
     /// never wakes here, so the address requests it would start are only logged.
     /// </summary>
-    [Collection("ComeBackEngine")]
+    [Collection("Engine")]
     public class ComeBackRuleTests : IDisposable
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -64,16 +59,7 @@ namespace Tests
 
         int Count(string line) => log.ToString().Split('\n').Count(l => l.TrimEnd('\r') == line);
 
-        static void PumpUntil(Func<bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(5);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Gw.Update();
-                Thread.Sleep(5);
-            }
-        }
+        static void PumpUntil(Func<bool> done) => NetworkTests.PumpUntil(Gw.Update, done);
 
         /// <summary>Connects the gateway manager to the listener; the peer's side of the link.</summary>
         NetworkStream Link(NetReqGWLoginManager.ConnectedCB cb = null)
@@ -87,15 +73,6 @@ namespace Tests
             PumpUntil(() => called);
             Assert.True(Gw.IsConnected);
             return peer.GetStream();
-        }
-
-        /// <summary>The number of the next frame the client sent (its body skipped).</summary>
-        static int ReadFrame(Stream s)
-        {
-            var h = new byte[6];
-            s.ReadExactly(h);
-            s.ReadExactly(new byte[h[0] | h[1] << 8 | h[2] << 16]);
-            return h[4] | h[5] << 8;
         }
 
         [Fact]
@@ -136,8 +113,11 @@ namespace Tests
             Call("OnGWLoginOk");
             Gw.SendHeartTime = 0;
             Call("SendHeartPack");
-            Assert.Equal((int)MessageType.GW_HEARTBEAT, ReadFrame(peer));
+            Assert.Equal((int)MessageType.GW_HEARTBEAT, NetworkTests.ReadFrame(peer, out byte[] body));
+            Assert.Empty(body);
             Assert.True(Gw.IsConnected);
+            // The next heartbeat is due 10 s later.
+            Assert.InRange(Gw.SendHeartTime - Time.realtimeSinceStartup, 9.9f, 10f);
 
             // Five heartbeats (50 s) without an answer on a live link: dropped, the address asked again.
             Gw.ReviceHeartTime = Time.realtimeSinceStartup - NetReqGWLoginManager.HeartPackTime * 5 - 1;
@@ -185,7 +165,7 @@ namespace Tests
             Gw.SetKey("k-11");
             var cb = (NetReqGWLoginManager.ConnectedCB)Delegate.CreateDelegate(typeof(NetReqGWLoginManager.ConnectedCB), Module, "OnConnectedGWAddr");
             var peer = Link(cb);
-            Assert.Equal((int)MessageType.REQ_GW_LOGIN, ReadFrame(peer));
+            Assert.Equal((int)MessageType.REQ_GW_LOGIN, NetworkTests.ReadFrame(peer, out _));
             Assert.Equal(GWLoginState.CONNECT_OK, NetReqGWLoginManager.CurrentGWState);
             Assert.Equal(0, (int)Field(Module, "connectGatewayTime"));
 

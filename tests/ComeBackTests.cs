@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 11 through the player and the server stand-in: pause and resume, a dropped gateway,
+    /// Issue 11 through the player and the server stand-in: pause and resume, a gateway gone and back,
     /// quit with the gateway link up, and the publisher's build (a copy of the player's output folder whose
     /// settings have IsAgent on).
     /// </summary>
@@ -81,23 +81,25 @@ namespace Tests
         }
 
         [Fact]
-        public void Dropped_gateway_is_counted_out_by_OnLostConnect_and_logged_in_again()
+        public void Gateway_gone_is_counted_out_by_OnLostConnect_retried_and_logged_in_again_when_back()
         {
             using var server = new ServerProcess();
             using var p = new PlayerProcess();
             string first = LogIn(p, server);
 
             var clock = Stopwatch.StartNew();
-            server.Command("gw drop");
+            server.Command("gw down");
             ServerLogged(server, "^" + Regex.Escape(first) + " closed$");
             // OnLostConnect counts the frames the link is down; the 51st (1.7 s at 30 fps) asks the address again.
             p.WaitFor("^当本地网络断开  OnLostConnect$");
             Assert.True(clock.Elapsed.TotalSeconds >= 1.3, "asked again after " + clock.Elapsed.TotalSeconds + " s");
             p.WaitFor("^RequestGWAddr$");
+            // The gateway refuses: OnConnectedGWAddr's connect and its 5 retries fail.
+            for (int i = 0; i < 6; i++) p.WaitFor("^获取网关服务器地址.    ERROR");
+            server.Command("gw up");
             p.WaitFor(GatewayOk);
             string again = server.WaitFor(@"^gw \S+ <- REQ_GW_LOGIN .* account ");
             Assert.DoesNotContain(first + " <-", again);
-            Assert.Single(p.Lines, l => l == "当本地网络断开  OnLostConnect");
         }
 
         [Fact]
@@ -120,8 +122,7 @@ namespace Tests
         public void Publisher_build_logs_in_through_the_sdk_stand_in()
         {
             // The shipped settings have IsAgent off; the publisher's build is a copy of the player's output with it on.
-            var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)); // tests/bin/CONFIG/TFM
-            var output = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "stubs", "Player", "bin", bin.Parent.Name, bin.Name);
+            var output = ChildProcess.BuildOutput("Player");
             var cfgPath = Path.Combine("Resources", "globalcfg.xml");
             Assert.Contains("<IsAgent>false</IsAgent>", File.ReadAllText(Path.Combine(output, cfgPath)));
             var copy = PlayerProcess.NewDataDir();

@@ -12,16 +12,9 @@ namespace Tests
     [Collection("Engine")]
     public class ConfigTests
     {
-        static readonly object loadLock = new object();
-        static bool loaded;
-
-        public ConfigTests()
+        static ConfigTests()
         {
-            lock (loadLock)
-            {
-                if (!loaded) GameCfg.GameConfig.Load();
-                loaded = true;
-            }
+            GameCfg.GameConfig.Load();
         }
 
         static List<string> Names => ConfigManager.randomNameConfig.GetList().Select(n => n.Name).ToList();
@@ -38,18 +31,16 @@ namespace Tests
 
         /// <summary>
         /// The names are cut into 8 bands of Count/8; player p's NPC takes band p+1 (offset by its id),
-        /// or band p where band p+1 would reach the last name. Every NPC of an 8- or 10-player match
-        /// (ids 10001 + player, as the server stand-in gives them) gets a name of its own.
+        /// or band p where band p+1 would reach the last name. Every NPC of a 10-player match (and so
+        /// of an 8-player one: ids 10001 + player, as the server stand-in gives them) gets a name of its own.
         /// </summary>
-        [Theory]
-        [InlineData(8)]
-        [InlineData(10)]
-        public void NPC_names_come_from_each_players_band(int players)
+        [Fact]
+        public void NPC_names_come_from_each_players_band()
         {
             var names = Names;
             int w = names.Count / 8;
             var got = new List<string>();
-            for (int pid = 0; pid < players; pid++)
+            for (int pid = 0; pid < 10; pid++)
             {
                 int id = 10001 + pid;
                 string name = ConfigManager.GetNPCName(pid, id);
@@ -58,7 +49,7 @@ namespace Tests
                 got.Add(name);
             }
             Assert.DoesNotContain("", got);
-            Assert.Equal(players, got.Distinct().Count());
+            Assert.Equal(10, got.Distinct().Count());
         }
 
         [Fact]

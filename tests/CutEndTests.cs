@@ -269,52 +269,16 @@ namespace Tests
     [Collection("server")]
     public class CutEndJobTests
     {
-        /// <summary>Runs the job in a match of u100001 ("Tester", role level 1 with 580 of 600 exp).</summary>
-        static void InMatch(Action<PlayerProcess, ServerProcess> job)
-        {
-            string data = PlayerProcess.NewDataDir(), prefs = PlayerProcess.NewDataDir();
-            try
-            {
-                File.WriteAllText(Path.Combine(data, "accounts.json"),
-                    "[{\"Name\":\"u100001\",\"Password\":\"pw\",\"Id\":100001,\"Roles\":[{\"RoleId\":1000011,\"Pos\":1,\"Level\":1,\"Exp\":580}]}]");
-                File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{\"Strings\":{\"Account\":\"u100001\",\"pdw\":\"pw\",\"NickName\":\"Tester\"}}");
-                using var server = new ServerProcess(data);
-                using var p = new PlayerProcess(prefs);
-                p.WaitFor("^进入主游戏$");
-                p.Send("click Button_StartGame");
-                p.WaitFor("^onLoginToc$");
-                job(p, server);
-                Assert.Equal(0, p.Stop());
-            }
-            finally
-            {
-                foreach (var dir in new[] { data, prefs })
-                    try { Directory.Delete(dir, true); } catch (IOException) { }
-            }
-        }
-
-        /// <summary>Screens until one satisfies the test (at most 10 s).</summary>
-        static ScreenDump Until(PlayerProcess p, Func<ScreenDump, bool> ok)
-        {
-            var end = DateTime.UtcNow.AddSeconds(10);
-            for (var s = p.Screen(); ; s = p.Screen())
-            {
-                if (ok(s)) return s;
-                Assert.True(DateTime.UtcNow < end, "screen never came:\n" + p.Output);
-                System.Threading.Thread.Sleep(100);
-            }
-        }
-
         static bool AtLogin(ScreenDump s) => s.Shows("UILogin(Clone)/Button_StartGame/Btn1");
 
         [Fact]
         public void Goal_shows_the_scorer_and_the_skip_buttons_cut_goal_screen_and_replay_short_back_to_the_match()
         {
-            InMatch((p, server) =>
+            MatchJobTests.InMatch((p, server) =>
             {
                 System.Threading.Thread.Sleep(1000); // a second of the match recorded for the replay
                 server.Command("goal 1 0 2");
-                var s = Until(p, d => d.Shows("GameObj_Goal/Label_GoalerName0"));
+                var s = p.ScreenUntil(d => d.Shows("GameObj_Goal/Label_GoalerName0"));
                 Assert.Equal(("Tester", "前锋", "1"), (s.Value("Label_GoalerName0"), s.Value("Label_GoalerPos0"), s.Value("Label_GoalerNumber0")));
                 Assert.False(string.IsNullOrEmpty(s.Value("Label_GoalerName1")));
                 p.Send("click Button_SkipGoal");
@@ -324,7 +288,7 @@ namespace Tests
                 server.WaitFor("<- M_FINISH_CUT type=1");
                 p.WaitFor("^cut finish$");
                 p.WaitFor("^使用比赛相机$");
-                s = Until(p, d => d.Shows("GameObj_Top/Label_Score")); // shown again 0.5 s after the finish
+                s = p.ScreenUntil(d => d.Shows("GameObj_Top/Label_Score")); // shown again 0.5 s after the finish
                 Assert.Equal("1 : 0", s.Value("GameObj_Top/Label_Score"));
                 Assert.False(s.Shows("GameObj_Replay/Button_SkipReplay"));
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(server.Output, "<- M_FINISH_CUT"));
@@ -334,10 +298,10 @@ namespace Tests
         [Fact]
         public void Match_end_shows_the_servers_result_and_its_button_leaves_for_the_login_screen()
         {
-            InMatch((p, server) =>
+            MatchJobTests.InMatch((p, server) =>
             {
                 server.Command("end"); // a draw: 40 exp, 580 + 40 of 600 is level 2 with 20 of 800
-                var s = Until(p, d => d.Value("UIMatchEnd(Clone)/Label_Exp") == "+40");
+                var s = p.ScreenUntil(d => d.Value("UIMatchEnd(Clone)/Label_Exp") == "+40");
                 Assert.Equal(("0", "0", "Lv.2", "levelup", "Tester"), (s.Value("Label_SelfScore"), s.Value("Label_OpponentScore"),
                     s.Value("Label_Lv"), s.Value("GameObj_LevelUp"), s.Value("Label_MvpName")));
                 Assert.Equal("0.025", s.Value("Slider_Exp"));
@@ -345,7 +309,7 @@ namespace Tests
                 Assert.Equal(("Tester", "6.0"), (s.Value("StatItem1/Label_Name"), s.Value("StatItem1/Label_Score")));
                 Assert.False(s.Shows("UIMatch(Clone)/GameObj_Top/Label_Score"));
                 p.Send("click Button_Quit");
-                Until(p, AtLogin);
+                p.ScreenUntil(AtLogin);
                 server.WaitFor("^match .* closed$");
             });
         }
@@ -353,10 +317,10 @@ namespace Tests
         [Fact]
         public void Kick_out_quits_the_match_and_shows_the_kick_out_text_over_the_login_screen()
         {
-            InMatch((p, server) =>
+            MatchJobTests.InMatch((p, server) =>
             {
                 server.Command("kick");
-                var s = Until(p, d => AtLogin(d) && d.Shows("Label_Content"));
+                var s = p.ScreenUntil(d => AtLogin(d) && d.Shows("Label_Content"));
                 Assert.Equal(("挂机提醒", "离开比赛时间过长，被踢出本场比赛。"), (s.Value("Label_Title"), s.Value("Label_Content")));
                 server.WaitFor("^match .* closed$");
             });
@@ -365,15 +329,15 @@ namespace Tests
         [Fact]
         public void Lost_connection_shows_the_tips_then_the_disconnect_box_whose_button_quits_to_login()
         {
-            InMatch((p, server) =>
+            MatchJobTests.InMatch((p, server) =>
             {
                 server.Command("stop");
-                Until(p, d => d.Value("UIMsg(Clone)/Label_Tip") == "连接已断开" && !d.Shows("Label_Content"));
-                var s = Until(p, d => d.Shows("Label_Content"));
+                p.ScreenUntil(d => d.Value("UIMsg(Clone)/Label_Tip") == "连接已断开" && !d.Shows("Label_Content"));
+                var s = p.ScreenUntil(d => d.Shows("Label_Content"));
                 Assert.Equal(("断线通知", "与游戏服务器断开连接"), (s.Value("Label_Title"), s.Value("Label_Content")));
                 Assert.False(s.Shows("Button_Cancel/Btn1"));
                 p.Send("click Button_SureButton");
-                s = Until(p, AtLogin);
+                s = p.ScreenUntil(AtLogin);
                 Assert.False(s.Shows("Label_Content"));
             });
         }

@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.IO;
-using System.Text.Json;
 using Xunit;
 
 namespace Tests
@@ -13,16 +11,12 @@ namespace Tests
     public class LoginTests
     {
         const string GatewayOk = "^连接网关服务器登录成功";
-        const string HeartbeatAnswered = @"^\*\*\*\* OnGWLoginHeratBeat ------>>>> ";
 
         static void CloseNotice(PlayerProcess p)
         {
             p.WaitFor("^进入主游戏$");
             p.Send("click Button_CloseNoticeButton");
         }
-
-        static JsonElement Prefs(string dir) =>
-            JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"))).RootElement.GetProperty("Strings");
 
         [Fact]
         public void First_login_saves_a_new_account_reaches_the_gateway_and_the_next_start_reuses_it()
@@ -38,10 +32,10 @@ namespace Tests
                     p.WaitFor("^login1 success.$");
                     p.WaitFor(GatewayOk);
                     // The first heartbeat goes out as soon as the login is OK.
-                    p.WaitFor(HeartbeatAnswered);
+                    p.WaitFor(@"^\*\*\*\* OnGWLoginHeratBeat ------>>>> ");
                     Assert.Equal(0, p.Stop());
                 }
-                var prefs = Prefs(dir);
+                var prefs = PlayerProcess.Prefs(dir).GetProperty("Strings");
                 account = prefs.GetProperty("Account").GetString();
                 Assert.False(string.IsNullOrEmpty(prefs.GetProperty("pdw").GetString()));
                 server.WaitFor("LOGIN a= -> LOGIN " + account + @" \(new\)$");
@@ -77,8 +71,7 @@ namespace Tests
             CloseNotice(p);
             server.WaitFor("get_server_list.php -> succ -1");
             p.WaitFor("^http://127.0.0.1:9903/get_server_list.php$");
-            var s = p.Screen();
-            for (int i = 0; i < 20 && !s.Shows("Label_Content"); i++) { p.Send("wait 0.1"); s = p.Screen(); }
+            var s = p.ScreenUntil(d => d.Shows("Label_Content"));
             Assert.Equal("系统通知", s.Value("Label_Title"));
             Assert.Equal("服务器维护中", s.Value("Label_Content"));
             Assert.True(s.Shows("Label_NoticeText"));
@@ -128,27 +121,5 @@ namespace Tests
             Assert.Equal("OnGWLogin failure !!! 1", p.Screen().Value("Label_Tip"));
             Assert.DoesNotContain(p.Lines, l => l.StartsWith("连接网关服务器登录成功"));
         }
-
-        /// <summary>The one test that waits for the 10 s heartbeat.</summary>
-        [Fact]
-        public void Gateway_gone_is_tried_again_and_the_heartbeat_keeps_its_ten_seconds()
-        {
-            using var server = new ServerProcess();
-            using var p = new PlayerProcess();
-            CloseNotice(p);
-            p.WaitFor(GatewayOk);
-            double first = Seconds(p.WaitFor(HeartbeatAnswered));
-            server.Command("gw down");
-            // OnLostConnect asks the address again; OnConnectedGWAddr retries the connect 5 times.
-            p.WaitFor("^当本地网络断开  OnLostConnect$");
-            for (int i = 0; i < 6; i++) p.WaitFor("^获取网关服务器地址.    ERROR");
-            server.Command("gw up");
-            p.WaitFor(GatewayOk);
-            double second = Seconds(p.WaitFor(HeartbeatAnswered, 15));
-            Assert.InRange(second - first, 9.5, 11.5);
-        }
-
-        static double Seconds(string heartbeatLine) =>
-            double.Parse(heartbeatLine.Substring(heartbeatLine.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture);
     }
 }

@@ -152,9 +152,7 @@ namespace Tests
             {
                 while (true)
                 {
-                    byte[] h = Read(6);
-                    byte[] body = Read(h[0] | h[1] << 8 | h[2] << 16);
-                    int no = h[4] | h[5] << 8;
+                    int no = NetworkTests.ReadFrame(stream, out byte[] body);
                     if (no == (int)MessageType.M_LOGIN) Push(no, LoginToc());
                     else if (no == (int)press.ProtoIndexes.M_UserInput_Tos)
                         lock (inputs) inputs.Add(ProtoBuf.Serializer.Deserialize<m_userinput_tos>(new MemoryStream(body)));
@@ -163,24 +161,10 @@ namespace Tests
             catch (Exception) { } // the link closed
         }
 
-        byte[] Read(int n)
-        {
-            var buf = new byte[n];
-            for (int got = 0, r; got < n; got += r)
-                if ((r = stream.Read(buf, got, n - got)) <= 0) throw new EndOfStreamException();
-            return buf;
-        }
-
         /// <summary>Sends one message to the client as the match server would.</summary>
         public void Push(int msgNo, object msg)
         {
-            var ms = new MemoryStream();
-            ProtoBuf.Serializer.NonGeneric.Serialize(ms, msg);
-            int len = (int)ms.Length;
-            var frame = new byte[6 + len];
-            frame[0] = (byte)len; frame[1] = (byte)(len >> 8); frame[2] = (byte)(len >> 16);
-            frame[4] = (byte)msgNo; frame[5] = (byte)(msgNo >> 8);
-            ms.ToArray().CopyTo(frame, 6);
+            var frame = NetworkTests.Frame(msgNo, msg);
             lock (stream) stream.Write(frame, 0, frame.Length);
         }
 
@@ -460,20 +444,38 @@ namespace Tests
     [Collection("server")]
     public class MatchJobTests
     {
-        [Fact]
-        public void Start_game_enters_the_match_and_a_held_joystick_drag_moves_the_users_player()
+        /// <summary>
+        /// Runs the job in a match of u100001 ("Tester", a returning user, so no new-player guide
+        /// pauses it; role level 1 with 580 of 600 exp), entered by the login screen's start game.
+        /// </summary>
+        internal static void InMatch(Action<PlayerProcess, ServerProcess> job)
         {
             string data = PlayerProcess.NewDataDir(), prefs = PlayerProcess.NewDataDir();
             try
             {
-                // A returning user, so no new-player guide pauses the match.
-                File.WriteAllText(Path.Combine(data, "accounts.json"), "[{\"Name\":\"u100001\",\"Password\":\"pw\",\"Id\":100001,\"Roles\":[]}]");
+                File.WriteAllText(Path.Combine(data, "accounts.json"),
+                    "[{\"Name\":\"u100001\",\"Password\":\"pw\",\"Id\":100001,\"Roles\":[{\"RoleId\":1000011,\"Pos\":1,\"Level\":1,\"Exp\":580}]}]");
                 File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{\"Strings\":{\"Account\":\"u100001\",\"pdw\":\"pw\",\"NickName\":\"Tester\"}}");
                 using var server = new ServerProcess(data);
                 using var p = new PlayerProcess(prefs);
                 p.WaitFor("^进入主游戏$");
                 p.Send("click Button_StartGame");
                 p.WaitFor("^onLoginToc$");
+                job(p, server);
+                Assert.Equal(0, p.Stop());
+            }
+            finally
+            {
+                foreach (var dir in new[] { data, prefs })
+                    try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        [Fact]
+        public void Start_game_enters_the_match_and_a_held_joystick_drag_moves_the_users_player()
+        {
+            InMatch((p, server) =>
+            {
                 var s = p.Screen();
                 Assert.Contains(s.Value("GameObj_MatchStart/GameObj_CountDown"), new[] { "3", "2", "1" });
                 Assert.Equal("上半场", s.Value("GameObj_Top/Label_T"));
@@ -508,13 +510,7 @@ namespace Tests
                 Assert.NotEqual("00:00", p.Screen().Value("GameObj_Top/Label_Time"));
                 server.WaitFor("<- M_UserInput_Tos key 2 DOWN");
                 server.WaitFor("<- M_UserInput_Tos key 2 UP");
-                Assert.Equal(0, p.Stop());
-            }
-            finally
-            {
-                foreach (var dir in new[] { data, prefs })
-                    try { Directory.Delete(dir, true); } catch (IOException) { }
-            }
+            });
         }
     }
 }

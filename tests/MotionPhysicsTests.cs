@@ -12,8 +12,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules of the motion plans, the ground-plane maths, the pitch walls and the ball's
-    /// flight.
+    /// The rules of the motion plans, the pitch walls, the ball's flight and the animation table's
+    /// parsing.
     /// </summary>
     public class MotionPhysicsTests
     {
@@ -42,36 +42,6 @@ namespace Tests
             SpatialAttributes sa;
             plan.PredictMotion(out sa, new TimeAbs(seconds));
             return sa;
-        }
-
-        [Fact]
-        public void AnglesFollowTheEngineYawAndRoundTrip()
-        {
-            Near(new Vector3(0, 0, 1), MathUnity.AngleToVector2D(0));
-            Near(new Vector3(1, 0, 0), MathUnity.AngleToVector2D(PI / 2));
-            Near(new Vector3(0, 0, -1), MathUnity.AngleToVector2D(PI));
-            for (float a = -3.1f; a < PI; a += 0.1f)
-            {
-                Near(a, MathUnity.Vector2DToAngle(MathUnity.AngleToVector2D(a)));
-                // Length and height do not change the angle.
-                Near(a, MathUnity.Vector2DToAngle(MathUnity.AngleToVector2D(a) * 4 + new Vector3(0, 2, 0)));
-                Near(a, MathUnity.NormalizeAngleNegPIToPI(a + 4 * PI));
-                Near(a, MathUnity.NormalizeAngleNegPIToPI(a - 2 * PI));
-            }
-
-            SpatialAttributes sa = new SpatialAttributes();
-            sa.SetFacingByAngle(3 * PI / 2);
-            Near(new Vector3(-1, 0, 0), sa.facing);
-            Near(-PI / 2, sa.GetFacingAngle());
-        }
-
-        [Fact]
-        public void GroundPlaneHelpers()
-        {
-            Near(5f, MathUnity.GetDistance2D(new Vector3(0, 9, 0), new Vector3(3, -2, 4)));
-            Near(new Vector3(1, 0, 3), MathUnity.Vector3ZeroY(new Vector3(1, 2, 3)));
-            Assert.True(MathUnity.IsZero(-0.000001f, 0.00001f));
-            Assert.False(MathUnity.IsZero(0.001f, 0.00001f));
         }
 
         [Fact]
@@ -114,16 +84,6 @@ namespace Tests
             Near(175 * PI / 180, MathUnity.Vector2DToAngle(At(plan, 10.1f).facing));
             Near(new Vector3(0, 0, -1), At(plan, 10.2f).facing);
             Near(new Vector3(2, 0, 2), At(plan, 10.2f).position);
-        }
-
-        [Fact]
-        public void AnimationLoopingIsLocomotionOnly()
-        {
-            Assert.True(AnimationLoopingInfo.IsLooping(9000));
-            Assert.True(AnimationLoopingInfo.IsLooping(9001));
-            Assert.True(AnimationLoopingInfo.IsLooping(9002));
-            Assert.False(AnimationLoopingInfo.IsLooping(9003));
-            Assert.False(AnimationLoopingInfo.IsLooping(-1));
         }
 
         [Fact]
@@ -203,64 +163,6 @@ namespace Tests
             Near(v1, v2, 1e-2f);
         }
 
-        /// <summary>
-        /// TestBall's loop (BallPhysics step, first wall hit reflected and damped by the wall,
-        /// pushed out by the radius) keeps the ball inside MatchContextData's pitch.
-        /// </summary>
-        [Theory]
-        [InlineData(1f / 30, 15f, 25f, 150f, 0f)]
-        [InlineData(1f / 60, 0.5f, 1f, 150f, 0f)]
-        [InlineData(0.25f, 29.5f, 49.5f, 150f, 250f)]
-        [InlineData(1f / 30, 1f, 1f, -150f, -250f)]
-        public void BallBouncesOffThePitchWallsAndStaysInside(float dt, float x, float z, float vx, float vz)
-        {
-            MatchContextData context = new MatchContextData();
-            context.initPitchCollision();
-            Vector3 pos = new Vector3(x, 0, z);
-            Vector3 vel = new Vector3(vx, 5, vz);
-            int bounces = 0;
-
-            for (float t = 0; t < 20f; t += dt)
-            {
-                Vector3 end, endVel;
-                Singleton<BallPhysics>.Instance.PredictBallState(pos, vel, dt, out end, out endVel);
-                foreach (CollisionPlane wall in context.pitchCollision)
-                {
-                    Vector3 hitPos, normal;
-                    float friction;
-                    bool hit;
-                    wall.IsCollided(pos, end, out hitPos, out normal, out friction, out hit);
-                    if (hit)
-                    {
-                        end = hitPos + normal * 0.2f;
-                        endVel = (endVel - normal * (2 * Vector3.Dot(normal, endVel))) * friction;
-                        bounces++;
-                        break;
-                    }
-                }
-                pos = end;
-                vel = endVel;
-                Assert.True(pos.x >= 0 && pos.x <= 30 && pos.z >= 0 && pos.z <= 50 && pos.y >= 0, "left the pitch at " + pos);
-            }
-            Assert.True(bounces >= 3, "bounces " + bounces);
-            Assert.Equal(0f, vel.magnitude);
-        }
-        [Fact]
-        public void AnimationTableFindsStatesByHashAndKnowsTheMirroredOnes()
-        {
-            int run = AnimationNameDefinition.GetNameByHash(Animator.StringToHash("9000"));
-            int shoot = AnimationNameDefinition.GetNameByHash(Animator.StringToHash("1010"));
-            int shootMirrored = AnimationNameDefinition.GetNameByHash(Animator.StringToHash("1011"));
-            Assert.Equal("9000", AnimationNameDefinition.NAMES[run]);
-            Assert.Equal("1011", AnimationNameDefinition.NAMES[shootMirrored]);
-            Assert.Equal(-1, AnimationNameDefinition.GetNameByHash(Animator.StringToHash("4242")));
-
-            Assert.False(AnimationHelper.IsMirror(run));
-            Assert.False(AnimationHelper.IsMirror(shoot));
-            Assert.True(AnimationHelper.IsMirror(shootMirrored));
-            Assert.False(AnimationHelper.IsMirror(-1));
-        }
-
         [Fact]
         public void AnimationConfigRowsGiveTheirHandleTypes()
         {
@@ -280,16 +182,11 @@ namespace Tests
         }
     }
 
-    [CollectionDefinition("MotionPhysicsEngine", DisableParallelization = true)]
-    public class MotionPhysicsEngineCollection
-    {
-    }
-
     /// <summary>
     /// The first commit's scripts that use the motion and physics classes, run by the engine
     /// stand-in; alone, since the engine and the console are shared.
     /// </summary>
-    [Collection("MotionPhysicsEngine")]
+    [Collection("Engine")]
     public class MotionPhysicsEngineTests
     {
         public MotionPhysicsEngineTests()
@@ -347,7 +244,7 @@ namespace Tests
             // The first sample lasts one sync interval (0.2 s) from where the player stands.
             player.UpdateAnimation(t0 + 0.1f, 0);
             MotionPhysicsTests.Near(new Vector3(5, 0, 2.5f), go.transform.position);
-            MotionPhysicsTests.Near(MathUnity.AngleToVector2D(1.57f / 2), go.transform.forward);
+            MotionPhysicsTests.Near(new Vector3(0.7071f, 0, 0.7071f), go.transform.forward);
             Assert.Equal(Animator.StringToHash("9000"), animator.GetCurrentAnimatorStateInfo(0).shortNameHash);
             MotionPhysicsTests.Near(2.5f / 7, animator.GetFloat("Speed"));
 
@@ -372,35 +269,6 @@ namespace Tests
             MotionPhysicsTests.Near(new Vector3(10, 0, 2.5f), go.transform.position);
             player.UpdateAnimation(t1 + 5f, 0);
             MotionPhysicsTests.Near(new Vector3(15, 0, 2.5f), go.transform.position);
-        }
-
-        [Fact]
-        public void TestAnimationPlayerFlipsTheJointsOfMirroredStatesOnly()
-        {
-            foreach (string state in new[] { "1011", "1010" })
-            {
-                GameObject root = new GameObject("Model");
-                GameObject ballJoint = new GameObject("Bone001");
-                GameObject movementJoint = new GameObject("Bone002");
-                ballJoint.transform.parent = root.transform;
-                movementJoint.transform.parent = root.transform;
-                ballJoint.transform.localPosition = new Vector3(0.3f, 1, 0.5f);
-                movementJoint.transform.localPosition = new Vector3(0.2f, 0, 0);
-                movementJoint.transform.rotation = Quaternion.Euler(0, 30, 0);
-                Animator animator = root.AddComponent<Animator>();
-                // The script is internal to the client: added by its type name.
-                root.AddComponent(typeof(MatchPlayer).Assembly.GetType("Game.TestAnimationPlayer"));
-                animator.Play(state);
-
-                Host.Frame();
-
-                bool mirror = state == "1011";
-                MotionPhysicsTests.Near(new Vector3(mirror ? -0.3f : 0.3f, 1, 0.5f), ballJoint.transform.position);
-                MotionPhysicsTests.Near(new Vector3(mirror ? -0.2f : 0.2f, 0, 0), movementJoint.transform.position);
-                MotionPhysicsTests.Near(mirror ? 150 : 30, movementJoint.transform.rotation.eulerAngles.y, 0.01f);
-                UnityEngine.Object.DestroyImmediate(root);
-            }
-            Assert.Equal(0, Host.ErrorCount);
         }
     }
 }

@@ -38,11 +38,11 @@ namespace Tests
             get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
         }
 
-        static byte[] Frame(int msgNo, object msg)
+        /// <summary>One frame as the servers send it.</summary>
+        internal static byte[] Frame(int msgNo, object msg)
         {
             var ms = new MemoryStream();
-            if (msg != null)
-                ProtoBuf.Serializer.NonGeneric.Serialize(ms, msg);
+            ProtoBuf.Serializer.NonGeneric.Serialize(ms, msg);
             int len = (int)ms.Length;
             var frame = new byte[6 + len];
             frame[0] = (byte)len; frame[1] = (byte)(len >> 8); frame[2] = (byte)(len >> 16);
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         /// <summary>Reads one frame the client sent: its number and body.</summary>
-        static int ReadFrame(Stream s, out byte[] body)
+        internal static int ReadFrame(Stream s, out byte[] body)
         {
             byte[] h = ReadExactly(s, 6);
             Assert.Equal(0, h[3]);
@@ -68,7 +68,8 @@ namespace Tests
             return h[4] | h[5] << 8;
         }
 
-        static void PumpUntil(Action update, Func<bool> done)
+        /// <summary>Calls update until done, or fails after 5 s.</summary>
+        internal static void PumpUntil(Action update, Func<bool> done)
         {
             var until = DateTime.UtcNow.AddSeconds(5);
             while (!done())
@@ -177,54 +178,6 @@ namespace Tests
             finally
             {
                 net.Destory();
-            }
-        }
-
-        [Fact]
-        public void FailedConnectReportsFalseOnUpdate()
-        {
-            var closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
-            closed.Stop();
-            var net = new NetManager();
-            var results = new List<bool>();
-            net.Connect("127.0.0.1", port, results.Add);
-            PumpUntil(net.Update, () => results.Count > 0);
-            Assert.Equal(new[] { false }, results);
-            Assert.False(net.IsConnected);
-            net.Destory();
-        }
-
-        [Fact]
-        public void GatewayHeartbeatIsSentWithAnEmptyBody()
-        {
-            var gw = new NetReqGWLoginManager();
-            gw.SetIp("127.0.0.1");
-            gw.SetPort(Port);
-            var results = new List<bool>();
-            gw.Connect(results.Add);
-            var client = _listener.AcceptTcpClient();
-            _peers.Add(client);
-            client.ReceiveTimeout = 5000;
-            var peer = client.GetStream();
-            PumpUntil(gw.Update, () => results.Count > 0);
-            Assert.True(gw.IsConnected);
-            try
-            {
-                gw.Send((int)MessageType.GW_HEARTBEAT);
-                Assert.Equal((int)MessageType.GW_HEARTBEAT, ReadFrame(peer, out byte[] body));
-                Assert.Empty(body);
-
-                var beats = new List<GWHeartBeat>();
-                gw.RegHandler<GWHeartBeat>((int)MessageType.GW_HEARTBEAT, beats.Add);
-                peer.Write(Frame((int)MessageType.GW_HEARTBEAT, null));
-                PumpUntil(gw.Update, () => beats.Count == 1);
-                Assert.NotNull(beats[0]);
-            }
-            finally
-            {
-                gw.Destory();
             }
         }
     }

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -121,8 +119,7 @@ namespace Tests
             p.Send("key K");
             Assert.DoesNotContain(After(p, 0.3).Items, it => it.Path.Contains("UINewGuide"));
             Assert.Equal(0, p.Stop());
-            var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.DataDir, "PlayerPrefs.json"))).RootElement;
-            Assert.Equal(3, prefs.GetProperty("Ints").GetProperty("NewGuideId").GetInt32());
+            Assert.Equal(3, PlayerProcess.Prefs(p.DataDir).GetProperty("Ints").GetProperty("NewGuideId").GetInt32());
         }
 
         [Fact]

@@ -4,24 +4,25 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Tests
 {
     /// <summary>
-    /// The built player (Player.dll beside the tests) run as a user would: commands on its standard
-    /// input, its output read line by line. Each run gets its own PlayerPrefs folder
-    /// (PERSISTENT_DATA_PATH): a fresh one, deleted on Dispose, or one the test passes (kept).
+    /// A built program (a DLL run by dotnet, in its own folder) as a subprocess with a data folder of
+    /// its own: lines on its standard input, its output (and its errors, marked "stderr: ") kept line
+    /// by line.
     /// </summary>
-    public sealed class PlayerProcess : IDisposable
+    public abstract class ChildProcess : IDisposable
     {
         readonly Process proc;
         readonly List<string> lines = new List<string>();
-        readonly bool ownData;
+        readonly bool deleteData;
         int cursor;
 
-        /// <summary>The PlayerPrefs folder of this run.</summary>
+        /// <summary>The data folder of this run.</summary>
         public string DataDir { get; }
 
         /// <summary>A fresh empty folder under the temp folder (the caller deletes it).</summary>
@@ -32,14 +33,20 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Starts the player (from folder, default the tests' own); env adds or overrides
-        /// environment variables.</summary>
-        public PlayerProcess(string dataDir = null, IDictionary<string, string> env = null, string folder = null)
+        /// <summary>The build output of a stubs/ program (stubs/PROJECT/bin/CONFIG/TFM, as the tests' own).</summary>
+        public static string BuildOutput(string project)
         {
-            ownData = dataDir == null;
+            var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)); // tests/bin/CONFIG/TFM
+            return Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "stubs", project, "bin", bin.Parent.Name, bin.Name);
+        }
+
+        /// <summary>Starts the DLL with the environment variable dataVar naming dataDir (a fresh one
+        /// when null); deleteData: the folder is deleted on Dispose.</summary>
+        protected ChildProcess(string dll, string dataVar, string dataDir, bool deleteData)
+        {
             DataDir = dataDir ?? NewDataDir();
-            folder = folder ?? AppContext.BaseDirectory;
-            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(folder, "Player.dll") + "\"")
+            this.deleteData = deleteData;
+            var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -47,10 +54,10 @@ namespace Tests
                 UseShellExecute = false,
                 StandardOutputEncoding = Encoding.UTF8,
                 StandardErrorEncoding = Encoding.UTF8,
-                WorkingDirectory = folder,
+                StandardInputEncoding = new UTF8Encoding(false),
+                WorkingDirectory = Path.GetDirectoryName(dll),
             };
-            psi.Environment["PERSISTENT_DATA_PATH"] = DataDir;
-            if (env != null) foreach (var kv in env) psi.Environment[kv.Key] = kv.Value;
+            psi.Environment[dataVar] = DataDir;
             proc = Process.Start(psi);
             proc.StandardInput.AutoFlush = true;
             proc.OutputDataReceived += (s, e) => Add(e.Data);
@@ -68,10 +75,9 @@ namespace Tests
         /// <summary>Every line printed so far.</summary>
         public List<string> Lines { get { lock (lines) return lines.ToList(); } }
         public string Output => string.Join("\n", Lines);
-        public bool HasExited => proc.HasExited;
         public int ExitCode => proc.ExitCode;
 
-        /// <summary>Writes one command line (e.g. "click Button_StartGame").</summary>
+        /// <summary>Writes one line (a command) on its input.</summary>
         public void Send(string command)
         {
             proc.StandardInput.WriteLine(command);
@@ -81,7 +87,7 @@ namespace Tests
         /// Waits for a line matching the regex after the last line a WaitFor matched (so successive
         /// waits read forward), and returns it; fails with the output so far on a timeout or exit.
         /// </summary>
-        public string WaitFor(string regex, double seconds = 10)
+        public string WaitFor(string regex, double seconds = 15)
         {
             var re = new Regex(regex);
             var end = DateTime.UtcNow.AddSeconds(seconds);
@@ -95,31 +101,14 @@ namespace Tests
                 }
                 var left = end - DateTime.UtcNow;
                 if (left <= TimeSpan.Zero || drained)
-                    throw new TimeoutException("no line matching /" + regex + "/ " + (drained ? "before the player exited" : "in " + seconds + " s")
+                    throw new TimeoutException(GetType().Name + ": no line matching /" + regex + "/ " + (drained ? "before it exited" : "in " + seconds + " s")
                         + "; output:\n" + Output);
                 if (proc.HasExited) { proc.WaitForExit(); drained = true; continue; }
                 lock (lines) Monitor.Wait(lines, left < TimeSpan.FromMilliseconds(200) ? left : TimeSpan.FromMilliseconds(200));
             }
         }
 
-        /// <summary>Sends "screen" and returns the dump it prints.</summary>
-        public ScreenDump Screen(double seconds = 10)
-        {
-            Send("screen");
-            WaitFor("^--- screen$", seconds);
-            WaitFor("^--- end$", seconds);
-            return LastScreen();
-        }
-
-        /// <summary>The last complete dump printed so far (empty if none).</summary>
-        public ScreenDump LastScreen()
-        {
-            var all = Lines;
-            int end = all.LastIndexOf("--- end"), start = end < 0 ? -1 : all.LastIndexOf("--- screen", end);
-            return new ScreenDump(start < 0 ? new List<string>() : all.GetRange(start + 1, end - start - 1));
-        }
-
-        /// <summary>Waits until the player ends by itself; false on a timeout.</summary>
+        /// <summary>Waits until it ends by itself; false on a timeout.</summary>
         public bool WaitExit(double seconds = 10)
         {
             if (!proc.WaitForExit((int)(seconds * 1000))) return false;
@@ -127,13 +116,13 @@ namespace Tests
             return true;
         }
 
-        /// <summary>Ends the input (the player quits as at `quit`) and waits; the exit code.</summary>
+        /// <summary>Ends its input (the player quits as at `quit`) and waits; the exit code.</summary>
         public int Stop(double seconds = 10)
         {
             if (!proc.HasExited)
             {
                 try { proc.StandardInput.Close(); } catch (IOException) { }
-                if (!WaitExit(seconds)) throw new TimeoutException("the player did not stop; output:\n" + Output);
+                if (!WaitExit(seconds)) throw new TimeoutException(GetType().Name + " did not stop; output:\n" + Output);
             }
             return proc.ExitCode;
         }
@@ -141,8 +130,50 @@ namespace Tests
         public void Dispose()
         {
             try { if (!proc.HasExited) proc.Kill(true); } catch (InvalidOperationException) { }
+            proc.WaitForExit();
             proc.Dispose();
-            if (ownData) try { Directory.Delete(DataDir, true); } catch (IOException) { }
+            if (deleteData) try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>
+    /// The built player (Player.dll beside the tests, or in another folder) run as a user would:
+    /// commands on its standard input, its output read line by line. Each run gets its own
+    /// PlayerPrefs folder (PERSISTENT_DATA_PATH): a fresh one, deleted on Dispose, or one the test
+    /// passes (kept).
+    /// </summary>
+    public sealed class PlayerProcess : ChildProcess
+    {
+        public PlayerProcess(string dataDir = null, string folder = null)
+            : base(Path.Combine(folder ?? AppContext.BaseDirectory, "Player.dll"), "PERSISTENT_DATA_PATH", dataDir, dataDir == null)
+        {
+        }
+
+        /// <summary>The PlayerPrefs saved in a PlayerPrefs folder: {"Ints":{...},"Strings":{...}}.</summary>
+        public static JsonElement Prefs(string dataDir) =>
+            JsonDocument.Parse(File.ReadAllText(Path.Combine(dataDir, "PlayerPrefs.json"))).RootElement;
+
+        /// <summary>Sends "screen" and returns the dump it prints.</summary>
+        public ScreenDump Screen(double seconds = 10)
+        {
+            Send("screen");
+            WaitFor("^--- screen$", seconds);
+            WaitFor("^--- end$", seconds);
+            var all = Lines;
+            int end = all.LastIndexOf("--- end"), start = all.LastIndexOf("--- screen", end);
+            return new ScreenDump(all.GetRange(start + 1, end - start - 1));
+        }
+
+        /// <summary>Screens until one satisfies the test (at most 10 s), and returns it.</summary>
+        public ScreenDump ScreenUntil(Func<ScreenDump, bool> ok)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            for (var s = Screen(); ; s = Screen())
+            {
+                if (ok(s)) return s;
+                if (DateTime.UtcNow >= end) throw new TimeoutException("screen never came; output:\n" + Output);
+                Thread.Sleep(100);
+            }
         }
     }
 

@@ -17,9 +17,10 @@ namespace Tests
     {
         const string Centre = "UIRoleCenter(Clone)/", Record = "UIRoleCenterRecord(Clone)/";
         /// <summary>(role id, pos, level, exp) of the saved account's three roles.</summary>
-        static readonly (int id, int pos, int lv, int exp)[] Roles = { (71, 1, 3, 250), (72, 2, 10, 1200), (73, 4, 5, 0) };
+        internal static readonly (int id, int pos, int lv, int exp)[] Roles = { (71, 1, 3, 250), (72, 2, 10, 1200), (73, 4, 5, 0) };
 
-        static XElement Row(string table, Func<XElement, bool> match) =>
+        /// <summary>The first row of a shipped config table that matches.</summary>
+        internal static XElement Row(string table, Func<XElement, bool> match) =>
             XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources/config/" + table + ".xml")).Root.Descendants().First(match);
         static string A(XElement e, string name) => (string)e.Attribute(name);
         static string Ratio(float v, float of) => (v / of).ToString("0.###", CultureInfo.InvariantCulture);

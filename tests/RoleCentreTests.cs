@@ -8,34 +8,23 @@ using Xunit;
 
 namespace Tests
 {
-    [CollectionDefinition("RoleCentreEngine", DisableParallelization = true)]
-    public class RoleCentreEngineCollection
-    {
-    }
-
     /// <summary>
     /// The rules the role centre rests on, in-process on the engine stand-in: the attribute lookups,
     /// the hexagon values from them, and the dot paging of the roles and of the record pages. The
     /// screens are made as UIManager makes them; the server's replies are handed over as GameModule
     /// hands them (there is no server here).
     /// </summary>
-    [Collection("RoleCentreEngine")]
+    [Collection("Engine")]
     public class RoleCentreTests : IDisposable
     {
-        static readonly object loadLock = new object();
-        static bool loaded;
-
-        /// <summary>(pos, level, exp) of the three roles.</summary>
-        static readonly (int pos, int lv, int exp)[] Roles = { (1, 3, 250), (2, 10, 1200), (4, 5, 0) };
+        static RoleCentreTests()
+        {
+            GameCfg.GameConfig.Load();
+        }
 
         public RoleCentreTests()
         {
             Host.Reset();
-            lock (loadLock)
-            {
-                if (!loaded) GameCfg.GameConfig.Load();
-                loaded = true;
-            }
             var ui = Singleton<UIManager>.Instance;
             ui.UIRoot = new GameObject("Anchor");
             ui.Init();
@@ -45,8 +34,8 @@ namespace Tests
             holder.SetActive(false);
             GameCenter.instance = holder.AddComponent<GameCenter>();
             var list = new m_view_role_list_toc();
-            for (int i = 0; i < Roles.Length; i++)
-                list.list.Add(new m_view_role_list_toc.m_role_info_item { role_id = (ulong)(71 + i), pos = Roles[i].pos, level = Roles[i].lv, exp = Roles[i].exp });
+            foreach (var (id, pos, lv, exp) in RoleCentreJobTests.Roles)
+                list.list.Add(new m_view_role_list_toc.m_role_info_item { role_id = (ulong)id, pos = pos, level = lv, exp = exp });
             Singleton<GameModule>.Instance.m_viewRoleList = list;
         }
 
@@ -91,7 +80,7 @@ namespace Tests
 
         static void AssertShows(UIRoleCenter centre, int i)
         {
-            var (pos, lv, _) = Roles[i];
+            var (_, pos, lv, _) = RoleCentreJobTests.Roles[i];
             Assert.Equal(i, LitDot(centre));
             Assert.Equal(i, ShownModel(centre));
             Assert.Equal("Lv." + lv, Find(centre, "Label_Lv").GetComponent<UILabel>().text);
@@ -113,22 +102,20 @@ namespace Tests
         [Fact]
         public void Attribute_lookups_give_the_table_row_of_a_position_and_level_or_null()
         {
-            XElement Row(string table, Func<XElement, bool> match) =>
-                XDocument.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/config/" + table + ".xml")).Root.Elements().Single(match);
             int N(XElement e, string a) => (int)e.Attribute(a);
 
             for (int pos = 1; pos <= 4; pos++)
             {
-                var attr = Row("RoleAttrConfig", e => N(e, "Pos") == pos);
+                var attr = RoleCentreJobTests.Row("RoleAttrConfig", e => N(e, "Pos") == pos);
                 var got = ConfigManager.GetRoleAttrConfigById(pos);
                 Assert.Equal(((string)attr.Attribute("Name"), N(attr, "Height"), (string)attr.Attribute("GoodAt")), (got.Name, got.Height, got.GoodAt));
                 for (int lv = 1; lv <= 10; lv++)
                 {
-                    var b = Row("RoleBigAttrConfig", e => N(e, "pos") == pos && N(e, "level") == lv);
+                    var b = RoleCentreJobTests.Row("RoleBigAttrConfig", e => N(e, "pos") == pos && N(e, "level") == lv);
                     var big = ConfigManager.GetBigAttr(pos, lv);
                     Assert.Equal(new[] { "attack", "power", "defend", "pass", "dribbling", "speed" }.Select(a => (float)N(b, a)),
                         new[] { big.attack, big.power, big.defend, big.pass, big.dribbling, big.speed });
-                    var s = Row("RoleSmallAttrConfig", e => N(e, "pos") == pos && N(e, "level") == lv);
+                    var s = RoleCentreJobTests.Row("RoleSmallAttrConfig", e => N(e, "pos") == pos && N(e, "level") == lv);
                     var small = ConfigManager.GetSmallAttr(pos, lv);
                     Assert.Equal((N(s, "speed"), N(s, "marker"), N(s, "shootTec")), ((int)small.speed, (int)small.marker, small.shootTec));
                 }

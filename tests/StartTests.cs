@@ -50,54 +50,39 @@ namespace Tests
             finally { Directory.Delete(dir, true); }
         }
 
+        static string SavedName(PlayerProcess p) => PlayerProcess.Prefs(p.DataDir).GetProperty("Strings").GetProperty("NickName").GetString();
+
         [Fact]
         public void Random_name_button_shows_a_new_name_and_saves_it()
         {
-            var dir = PlayerProcess.NewDataDir();
-            try
+            using var p = new PlayerProcess();
+            var before = Boot(p).Value(Input);
+            // Names repeat at random: click until one differs (21 names can be picked), past
+            // the button's 0.2 s cool-down.
+            string picked = before;
+            for (int i = 0; i < 10 && picked == before; i++)
             {
-                string picked;
-                using (var p = new PlayerProcess(dir))
-                {
-                    var before = Boot(p).Value(Input);
-                    // Names repeat at random: click until one differs (21 names can be picked), past
-                    // the button's 0.2 s cool-down.
-                    picked = before;
-                    for (int i = 0; i < 10 && picked == before; i++)
-                    {
-                        p.Send("wait 0.25");
-                        p.Send("click Button_RandomName");
-                        picked = p.Screen().Value(Input);
-                    }
-                    Assert.NotEqual(before, picked);
-                    Assert.Contains(picked, Names);
-                    Assert.Equal(0, p.Stop());
-                }
-                using (var p = new PlayerProcess(dir))
-                    Assert.Equal(picked, Boot(p).Value(Input));
+                p.Send("wait 0.25");
+                p.Send("click Button_RandomName");
+                picked = p.Screen().Value(Input);
             }
-            finally { Directory.Delete(dir, true); }
+            Assert.NotEqual(before, picked);
+            Assert.Contains(picked, Names);
+            Assert.Equal(0, p.Stop());
+            Assert.Equal(picked, SavedName(p));
         }
 
         [Fact]
         public void Typed_name_is_saved_on_start()
         {
-            var dir = PlayerProcess.NewDataDir();
-            try
-            {
-                using (var p = new PlayerProcess(dir))
-                {
-                    Boot(p);
-                    // The start button saves what is typed; the login itself fails here, with no server.
-                    p.Send("type Input_UserName 球王 Lee");
-                    p.Send("click Button_StartGame");
-                    Assert.Equal("球王 Lee", p.Screen().Value(Input));
-                    Assert.Equal(0, p.Stop());
-                }
-                using (var p = new PlayerProcess(dir))
-                    Assert.Equal("球王 Lee", Boot(p).Value(Input));
-            }
-            finally { Directory.Delete(dir, true); }
+            using var p = new PlayerProcess();
+            Boot(p);
+            // The start button saves what is typed; the login itself fails here, with no server.
+            p.Send("type Input_UserName 球王 Lee");
+            p.Send("click Button_StartGame");
+            Assert.Equal("球王 Lee", p.Screen().Value(Input));
+            Assert.Equal(0, p.Stop());
+            Assert.Equal("球王 Lee", SavedName(p));
         }
 
         [Fact]
@@ -117,7 +102,7 @@ namespace Tests
     /// <summary>
     /// The start run in-process as the player starts it, for what the screen does not show.
     /// </summary>
-    [Collection("UiFrameworkEngine")]
+    [Collection("Engine")]
     public class StartMusicTests
     {
         [Fact]

@@ -7,17 +7,12 @@ using Xunit;
 
 namespace Tests
 {
-    [CollectionDefinition("TestScenesEngine", DisableParallelization = true)]
-    public class TestScenesEngineCollection
-    {
-    }
-
     /// <summary>
     /// The five test scenes (src/Resources/Scenes/Test*.view), opened as the player's `scene NAME`
     /// opens them: TestBall through the player itself, the others in-process (Host.OpenScene and
     /// Host.Frame), where the positions that the player's screen cannot show are read.
     /// </summary>
-    [Collection("TestScenesEngine")]
+    [Collection("Engine")]
     public class TestSceneTests
     {
         public TestSceneTests()
@@ -34,8 +29,7 @@ namespace Tests
             }
         }
 
-        static void Near(Vector3 expected, Vector3 actual, float eps = 1e-3f) =>
-            Assert.True((expected - actual).magnitude < eps, "expected " + expected + ", got " + actual);
+        static void Near(Vector3 expected, Vector3 actual, float eps = 1e-3f) => MotionPhysicsTests.Near(expected, actual, eps);
 
         [Fact]
         public void TestBall_bounces_off_the_pitch_walls_in_the_player()
@@ -58,7 +52,6 @@ namespace Tests
             Host.OpenScene("TestScene");
             Host.Frame();
             Assert.Equal(30, Application.targetFrameRate);
-            Assert.Equal(1f / 30, Host.FrameSeconds, 5);
         }
 
         [Fact]

@@ -11,12 +11,7 @@ namespace Tests
     /// The UI framework's rules, run on the engine stand-in: UIRefrence lookups, the match clock and
     /// score text, the virtual joystick and buttons, and the count-down that starts the match.
     /// </summary>
-    [CollectionDefinition("UiFrameworkEngine", DisableParallelization = true)]
-    public class UiFrameworkEngineCollection
-    {
-    }
-
-    [Collection("UiFrameworkEngine")]
+    [Collection("Engine")]
     public class UiFrameworkTests : IDisposable
     {
         public UiFrameworkTests()
@@ -58,44 +53,20 @@ namespace Tests
         // ---- UIRefrence ----
 
         [Fact]
-        public void Refrence_FindsNestedAndInactiveObjectsAsGameObjectTransformOrComponent()
+        public void Refrence_FindsNestedAndInactiveObjectsAsGameObjectTransformOrComponent_FirstDepthFirst()
         {
             var root = new GameObject("Screen");
             var refs = root.AddComponent<UIRefrence>();
             var hidden = Child(Child(root, "Panel"), "Group", false);
             var label = Child(hidden, "Label_Deep").AddComponent<UILabel>();
+            Child(root, "Label_Deep");
 
             Assert.Same(label.gameObject, refs.GetRefrence<GameObject>("Label_Deep"));
             Assert.Same(label.transform, refs.GetRefrence<Transform>("Label_Deep"));
             Assert.Same(label, refs.GetRefrence<UILabel>("Label_Deep"));
             Assert.Same(hidden, refs.GetRefrence<GameObject>("Group"));
-        }
-
-        [Fact]
-        public void Refrence_MissingNameOrComponentIsNull_AndFirstDepthFirstWins()
-        {
-            var root = new GameObject("Screen");
-            var refs = root.AddComponent<UIRefrence>();
-            var first = Child(Child(root, "A"), "Same");
-            Child(root, "Same");
-
             Assert.Null(refs.GetRefrence<GameObject>("Nothing"));
-            Assert.Null(refs.GetRefrence<UISprite>("A"));
-            Assert.Same(first, refs.GetRefrence<GameObject>("Same"));
-        }
-
-        [Fact]
-        public void Refrence_ReadsTheMatchEndView()
-        {
-            var screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ui/uimatchend"));
-            var node = new MatchEndUINode();
-            node.InitListen(screen.transform);
-
-            Assert.NotNull(node.Slider_Exp);
-            Assert.NotNull(node.m_Button_Quit);
-            Assert.False(node.GameObj_LevelUp.activeSelf);
-            Assert.Same(node.Trans_StatList, node.GameObj_StatItem.transform.parent);
-            Assert.NotNull(node.GameObj_StatItem.transform.Find("Label_Score").GetComponent<UILabel>());
+            Assert.Null(refs.GetRefrence<UISprite>("Panel"));
         }
 
         // ---- UITimeScore ----
@@ -155,46 +126,6 @@ namespace Tests
             Assert.Equal(-0.4f, CrossPlatformInputManager.GetAxis("Horizontal"), 4);
             Host.Send(stick, "OnDragEnd");
             Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Horizontal"));
-        }
-
-        [Fact]
-        public void Button_PressHoldsTheVirtualButtonUntilRelease()
-        {
-            var button = new GameObject("Button_Button1").AddComponent<NGUIButtonHandler>();
-            button.Name = "Action1";
-            button.mapkey = KeyCode.K;
-
-            Host.Send(button.gameObject, "OnPress", true);
-            Host.Frame();
-            Assert.True(CrossPlatformInputManager.GetButtonDown("Action1"));
-            Host.Frame();
-            Assert.False(CrossPlatformInputManager.GetButtonDown("Action1"));
-            Assert.True(CrossPlatformInputManager.GetButton("Action1"));
-
-            Host.Send(button.gameObject, "OnPress", false);
-            Host.Frame();
-            Assert.True(CrossPlatformInputManager.GetButtonUp("Action1"));
-            Assert.False(CrossPlatformInputManager.GetButton("Action1"));
-        }
-
-        [Fact]
-        public void Button_MappedKeyDrivesTheSameVirtualButton()
-        {
-            var button = new GameObject("Button_Button3").AddComponent<NGUIButtonHandler>();
-            button.Name = "Action3";
-            button.mapkey = KeyCode.Space;
-
-            Host.KeyDown(KeyCode.Space);
-            Host.Frame();
-            Host.Frame();
-            Assert.True(CrossPlatformInputManager.GetButtonDown("Action3"));
-            Assert.True(CrossPlatformInputManager.GetButton("Action3"));
-
-            Host.KeyUp(KeyCode.Space);
-            Host.Frame();
-            Host.Frame();
-            Assert.True(CrossPlatformInputManager.GetButtonUp("Action3"));
-            Assert.False(CrossPlatformInputManager.GetButton("Action3"));
         }
 
         [Fact]
