@@ -302,8 +302,9 @@ namespace Tests
             {
                 server.Command("end"); // a draw: 40 exp, 580 + 40 of 600 is level 2 with 20 of 800
                 var s = p.ScreenUntil(d => d.Value("UIMatchEnd(Clone)/Label_Exp") == "+40");
-                Assert.Equal(("0", "0", "Lv.2", "levelup", "Tester"), (s.Value("Label_SelfScore"), s.Value("Label_OpponentScore"),
-                    s.Value("Label_Lv"), s.Value("GameObj_LevelUp"), s.Value("Label_MvpName")));
+                Assert.Equal(("0", "0", "Lv.2", "Tester"), (s.Value("Label_SelfScore"), s.Value("Label_OpponentScore"),
+                    s.Value("Label_Lv"), s.Value("Label_MvpName")));
+                Assert.True(s.Shows("GameObj_LevelUp"));
                 Assert.Equal("0.025", s.Value("Slider_Exp"));
                 Assert.Equal(8, s.Items.Count(it => it.Path.EndsWith("/Label_Score") && it.Path.Contains("/StatItem")));
                 Assert.Equal(("Tester", "6.0"), (s.Value("StatItem1/Label_Name"), s.Value("StatItem1/Label_Score")));

@@ -145,11 +145,6 @@ namespace message
     [ProtoContract]
     public class m_team_statistic
     {
-        [ProtoMember(1)] public int shoots;
-        [ProtoMember(2)] public int passes;
-        [ProtoMember(3)] public int steals;
-        /// <summary>Ball possession in percent.</summary>
-        [ProtoMember(4)] public int possession;
     }
 
     // Game server messages.

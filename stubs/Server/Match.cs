@@ -39,7 +39,6 @@ namespace ServerStandIn
         float dirX, dirZ;
         bool dash, shortSent;
         int lastPassBy = -1;
-        readonly int[] held = new int[2], shoots = new int[2], passes = new int[2];
 
         public Match(Link link, Account acc, string name, GameMode mode)
         {
@@ -181,7 +180,6 @@ namespace ServerStandIn
                     bz = h.Z + 0.6f * (float)Math.Cos(h.Angle);
                     bvx = h.Vx;
                     bvz = h.Vz;
-                    held[Team(holder)]++;
                 }
                 return push;
             }
@@ -234,7 +232,6 @@ namespace ServerStandIn
             {
                 P[pid].Info.goals++;
                 if (Valid(assist)) P[assist].Assists++;
-                shoots[team]++;
                 inCut = true;
                 holder = -1;
                 return new m_cutscenes_toc { type = 1, playerid = pid, teamid = team, another_playerid = Valid(assist) ? assist : -1 };
@@ -263,8 +260,8 @@ namespace ServerStandIn
                     holder = pid;
                     lastPassBy = -1;
                 }
-                else if (eventId == 2) { passes[Team(pid)]++; lastPassBy = pid; if (holder == pid) holder = -1; }
-                else if (eventId == 4) { shoots[Team(pid)]++; if (holder == pid) holder = -1; }
+                else if (eventId == 2) { lastPassBy = pid; if (holder == pid) holder = -1; }
+                else if (eventId == 4 && holder == pid) holder = -1;
                 return new m_triggering_event_toc { event_id = eventId, start_id = pid };
             }
         }
@@ -300,22 +297,8 @@ namespace ServerStandIn
                 toc.reward_exp = reward;
                 toc.cur_exp = r.Exp;
                 toc.level = r.Level;
-                int allHeld = held[0] + held[1];
-                toc.home_statistic = TeamStat(0, allHeld);
-                toc.away_statistic = TeamStat(1, allHeld);
                 return toc;
             }
-        }
-
-        m_team_statistic TeamStat(int team, int allHeld)
-        {
-            int steals = 0;
-            foreach (var p in P) if (Team(p.Info.player_id) == team) steals += p.Steals;
-            return new m_team_statistic
-            {
-                shoots = shoots[team], passes = passes[team], steals = steals,
-                possession = allHeld == 0 ? 50 : held[team] * 100 / allHeld,
-            };
         }
 
         /// <summary>join: a person takes over an NPC's player; leave: the NPC takes it back.</summary>
