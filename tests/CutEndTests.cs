@@ -292,6 +292,9 @@ namespace Tests
                 Assert.Equal("1 : 0", s.Value("GameObj_Top/Label_Score"));
                 Assert.False(s.Shows("GameObj_Replay/Button_SkipReplay"));
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(server.Output, "<- M_FINISH_CUT"));
+                server.Command("goal 5 1"); // no assist: the second scorer's slot is hidden, not left from the first goal
+                s = p.ScreenUntil(d => d.Shows("GameObj_Goal/Label_GoalerName0"));
+                Assert.False(s.Shows("Label_GoalerName1"), p.Output);
             });
         }
 
