@@ -1107,6 +1107,7 @@ public class GameModule : Singleton<GameModule>
 	float NET_TIMEOUT = 15;
 	int MaxLoseCnt = 5;
 	int PING_RATE = 10000;
+	IEnumerator PingLoop; // the running loop, stopped by a new StartPing or by StopPing
 	private RingBuffer<int> PingBuffer = new RingBuffer<int>(10);
 
 	protected void InitSystem()
@@ -1120,14 +1121,14 @@ public class GameModule : Singleton<GameModule>
 		// moment and not from an earlier match.
 		StopPing();
 		LastPingTime = Time.realtimeSinceStartup;
-		GameCenter.instance.StartCoroutine(ServerPingLoop());
+		PingLoop = ServerPingLoop();
+		GameCenter.instance.StartCoroutine(PingLoop);
 	}
 
 	public void StopPing()
 	{
-		// Stopping by name works only for a coroutine started by the same name. StartPing starts
-		// it from an IEnumerator, so a ping loop already running is not stopped here.
-		GameCenter.instance.StopCoroutine("ServerPingLoop");
+		if (PingLoop != null)
+			GameCenter.instance.StopCoroutine(PingLoop);
 	}
 
 	IEnumerator ServerPingLoop()

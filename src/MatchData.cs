@@ -149,7 +149,7 @@ public class MatchData : Singleton<MatchData>
         for (int i = 0; i < Total; i++) {
             InfoList[i] = new UserInfo();
         }
-        ShowAI = toc.hide_ai_icon;
+        ShowAI = !toc.hide_ai_icon;
 
         HomeTeam.goal = AwayTeam.goal = 0;
         HomeTeam.TeamID = TeamSide.Home;

@@ -24,12 +24,13 @@ public class MatchPool : MonoBehaviour
         {
             List<PoolObject> list = pool[key];
             // Reuses the first idle instance. It is rewound and reactivated, and gets the new
-            // lifetime.
+            // lifetime (zero: no timer).
             foreach (var elem in list)
             {
                 if (!elem.InUse)
                 {
                     ResetObj(elem);
+                    elem.enabled = lifetime != 0;
                     elem.LifeTime = lifetime;
                     elem.InUse = true;
                     return elem.gameObject;

@@ -74,6 +74,7 @@ public class NetReqGWLoginManager : TsiU.TSingleton<NetReqGWLoginManager>
         // connecting.
         string ip = Ip;
         int port = Port;
+        isManualCloseLink = false;
 
         return _netClient.Connect(ip, port, connectedCB);
     }
@@ -86,8 +87,9 @@ public class NetReqGWLoginManager : TsiU.TSingleton<NetReqGWLoginManager>
             packet = null;
         }
         // Relies on GWLoginState ordering: any state at or above CONNECT counts as having been
-        // connected, so losing the socket then reports a lost connection.
-        if (!_netClient.IsConnected && CurrentGWState >= GWLoginState.CONNECT)
+        // connected, so losing the socket then reports a lost connection, unless Disconnect(true)
+        // closed it.
+        if (!_netClient.IsConnected && CurrentGWState >= GWLoginState.CONNECT && !isManualCloseLink)
         {
             if (closeCallBack != null)
                 closeCallBack();

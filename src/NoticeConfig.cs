@@ -44,6 +44,7 @@ public class NoticeConfig : BaseConfig
                     NoticeInfo nInfo = new NoticeInfo();
                     nInfo.id = Int32.Parse(xmlElement.GetAttribute("id"));
                     nInfo.buttonName = xmlElement.GetAttribute("buttonName");
+                    nInfo.picDesc = xmlElement.GetAttribute("picDesc");
                     nInfo.fontDesc = xmlElement.GetAttribute("fontDesc");
                     noticeList.Add(nInfo);
                     noticeDic[nInfo.id] = nInfo;

@@ -41,10 +41,10 @@ public class PlayerSector : MonoBehaviour {
 		}
 		if (Singleton<MatchManager>.Instance.currentStatus == MatchStatus.OutMatch)
         {
-        	gameObject.SetActive(false);
+        	sectorRender.gameObject.SetActive(false);
         	return;
         }
-        gameObject.SetActive(true);
+        sectorRender.gameObject.SetActive(true);
 		transform.position = Target.position + new Vector3(0, 0.1f, 0);
 		transform.forward = Target.forward;
 		// Hidden by default each frame; shown only when a check below passes, and the first

@@ -2,6 +2,7 @@ using System.Xml.Serialization;
 using ProtoBuf;
 using System.Xml;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -37,8 +38,7 @@ public class RoleBigAttrConfig: BaseConfig
 	public readonly string urlKey = "RoleBigAttrConfig";
 	  
 	/// <summary>
-	/// float.Parse follows the current culture, so a decimal comma locale may misread or reject
-	/// values such as "1.5".
+	/// Values such as "1.5" are read with a dot for the decimal point, whatever the culture.
 	/// </summary>
 	public override void Parse(XmlNode node)
     {
@@ -65,12 +65,12 @@ public class RoleBigAttrConfig: BaseConfig
 			RoleBigAttrConfig roleBigAttr = new RoleBigAttrConfig();
             roleBigAttr.pos = Int32.Parse(xmlElement.GetAttribute("pos"));
 			roleBigAttr.level = Int32.Parse(xmlElement.GetAttribute("level"));
-			roleBigAttr.dribbling = float.Parse(xmlElement.GetAttribute("dribbling"));
-			roleBigAttr.attack = float.Parse(xmlElement.GetAttribute("attack"));
-			roleBigAttr.defend = float.Parse(xmlElement.GetAttribute("defend"));
-			roleBigAttr.power = float.Parse(xmlElement.GetAttribute("power"));
-			roleBigAttr.speed = float.Parse(xmlElement.GetAttribute("speed"));
-			roleBigAttr.pass = float.Parse(xmlElement.GetAttribute("pass"));
+			roleBigAttr.dribbling = float.Parse(xmlElement.GetAttribute("dribbling"), CultureInfo.InvariantCulture);
+			roleBigAttr.attack = float.Parse(xmlElement.GetAttribute("attack"), CultureInfo.InvariantCulture);
+			roleBigAttr.defend = float.Parse(xmlElement.GetAttribute("defend"), CultureInfo.InvariantCulture);
+			roleBigAttr.power = float.Parse(xmlElement.GetAttribute("power"), CultureInfo.InvariantCulture);
+			roleBigAttr.speed = float.Parse(xmlElement.GetAttribute("speed"), CultureInfo.InvariantCulture);
+			roleBigAttr.pass = float.Parse(xmlElement.GetAttribute("pass"), CultureInfo.InvariantCulture);
 			
 			list.Add(roleBigAttr);  
         }

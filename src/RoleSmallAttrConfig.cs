@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
 using ProtoBuf;
@@ -71,20 +72,20 @@ public class RoleSmallAttrConfig : BaseConfig
             RoleSmallAttrConfig item = new RoleSmallAttrConfig();
             item.pos = int.Parse(nodeElement.GetAttribute("pos"));
             item.level = int.Parse(nodeElement.GetAttribute("level"));
-            item.endurance = float.Parse(nodeElement.GetAttribute("endurance"));
-            item.speed = float.Parse(nodeElement.GetAttribute("speed"));
-            item.power = float.Parse(nodeElement.GetAttribute("power"));
-            item.boundce = float.Parse(nodeElement.GetAttribute("boundce"));
-            item.agile = float.Parse(nodeElement.GetAttribute("agile"));
-            item.dribbleSpeed = float.Parse(nodeElement.GetAttribute("dribbleSpeed"));
-            item.dribbleTec = float.Parse(nodeElement.GetAttribute("dribbleTec"));
-            item.ShootPower = float.Parse(nodeElement.GetAttribute("ShootPower"));
+            item.endurance = float.Parse(nodeElement.GetAttribute("endurance"), CultureInfo.InvariantCulture);
+            item.speed = float.Parse(nodeElement.GetAttribute("speed"), CultureInfo.InvariantCulture);
+            item.power = float.Parse(nodeElement.GetAttribute("power"), CultureInfo.InvariantCulture);
+            item.boundce = float.Parse(nodeElement.GetAttribute("boundce"), CultureInfo.InvariantCulture);
+            item.agile = float.Parse(nodeElement.GetAttribute("agile"), CultureInfo.InvariantCulture);
+            item.dribbleSpeed = float.Parse(nodeElement.GetAttribute("dribbleSpeed"), CultureInfo.InvariantCulture);
+            item.dribbleTec = float.Parse(nodeElement.GetAttribute("dribbleTec"), CultureInfo.InvariantCulture);
+            item.ShootPower = float.Parse(nodeElement.GetAttribute("ShootPower"), CultureInfo.InvariantCulture);
             item.shootTec = int.Parse(nodeElement.GetAttribute("shootTec"));
             item.pass = int.Parse(nodeElement.GetAttribute("pass"));
             item.steals = int.Parse(nodeElement.GetAttribute("steals"));
-            item.slidingTackle = float.Parse(nodeElement.GetAttribute("slidingTackle"));
-            item.marker = float.Parse(nodeElement.GetAttribute("marker"));
-            item.intercept = float.Parse(nodeElement.GetAttribute("intercept"));
+            item.slidingTackle = float.Parse(nodeElement.GetAttribute("slidingTackle"), CultureInfo.InvariantCulture);
+            item.marker = float.Parse(nodeElement.GetAttribute("marker"), CultureInfo.InvariantCulture);
+            item.intercept = float.Parse(nodeElement.GetAttribute("intercept"), CultureInfo.InvariantCulture);
 
             list.Add(item);
         }

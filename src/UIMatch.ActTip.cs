@@ -10,6 +10,7 @@ public class UIActTip
 {
 	MatchUINode node;
 	BaseUI mainui;
+	IEnumerator coroutine;
 	public UIActTip(MatchUINode node, BaseUI mainui)
 	{
 		this.node = node;
@@ -45,9 +46,11 @@ public class UIActTip
 			node.Sprite_ActTip.spriteName = "text_1";
 		}
 		node.GameObj_ActTip.gameObject.SetActive(true);
-		// Each tip starts its own coroutine, so two tips within 0.6 s share one object and the
-		// first timer hides the second early.
-		mainui.StartCoroutine (_showtip ());
+		// A new tip stops the last one's timer, so each tip stays its full 0.6 s.
+		if (coroutine != null)
+			mainui.StopCoroutine (coroutine);
+		coroutine = _showtip ();
+		mainui.StartCoroutine (coroutine);
 	}
 
 

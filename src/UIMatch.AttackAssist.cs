@@ -166,9 +166,9 @@ public class UIAttackAssist
 		float reciverZ = recieverPos.z * attackWay;
 		float lastPlayerZ = lastPlayerPos.z * attackWay;
 
-		// Both sides of the comparison are already multiplied by attackWay, so this gives the
-		// receiver a one-unit margin past the last defender.
-		float offsideOffset = 1f * attackWay;
+		// Both sides of the comparison are already multiplied by attackWay, so the margin is not:
+		// the receiver has one unit past the last defender either way.
+		float offsideOffset = 1f;
 
 		if (lastPlayerZ + offsideOffset >= reciverZ)
 			return false;

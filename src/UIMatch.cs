@@ -198,7 +198,7 @@ public class UIMatch : BaseUI
         this.node.GameObj_AttackAssist.SetActive(false);
         // The action tip is hidden here but not shown again by ShowOther.
         this.node.GameObj_ActTip.SetActive(false);
-        this.node.GameObj_Title.SetActive(true);
+        this.node.GameObj_Title.SetActive(false);
     }
     public void ShowOther()
     {

@@ -111,6 +111,7 @@ public class UINewGuide : BaseUI
     {
         ClosePanel();
         NewGuideMgr.instance.SetCompleteGuideId(NewGuideType.JoyStick);
+        Singleton<GameModule>.Instance.RequestPauseGame(false);
     }
     
     public void SetAttactionUIActive(bool isShow)

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -20,13 +22,11 @@ namespace Tests
         static List<string> Names => ConfigManager.randomNameConfig.GetList().Select(n => n.Name).ToList();
 
         [Fact]
-        public void Random_name_is_any_name_but_the_last()
+        public void Random_name_is_any_name_the_last_included()
         {
-            var names = Names;
             var seen = new HashSet<string>();
             for (int i = 0; i < 3000; i++) seen.Add(ConfigManager.GetRandomName());
-            Assert.DoesNotContain(names[names.Count - 1], seen);
-            Assert.Equal(names.Take(names.Count - 1).OrderBy(n => n), seen.OrderBy(n => n));
+            Assert.Equal(Names.OrderBy(n => n), seen.OrderBy(n => n));
         }
 
         /// <summary>
@@ -81,6 +81,32 @@ namespace Tests
                 ["xmax"] = d.Xmax, ["xmin"] = d.Xmin, ["xspeed"] = d.xspeed, ["yspeed"] = d.yspeed,
             };
             foreach (var kv in singles) Assert.True(kv.Value == cfg.GetSceneF1(kv.Key), kv.Key);
+        }
+
+        /// <summary>On a device whose culture writes a decimal comma, the tables' numbers read the same.</summary>
+        [Fact]
+        public void Decimal_numbers_read_the_same_under_a_decimal_comma_culture()
+        {
+            var was = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var cfg = GameCfg.GameConfig.camera.GetSceneCfg(SceneMgr.MATCH);
+                Assert.Equal(new Vector2(33.2f, 46.2f), cfg.GetSceneF2("size"));
+                Assert.Equal(0.15f, cfg.GetSceneF1("deltax"));
+                var doc = new XmlDocument();
+                doc.LoadXml(((TextAsset)Resources.Load("config/RoleSmallAttrConfig")).text.Replace("endurance=\"51\"", "endurance=\"51.5\""));
+                var small = new RoleSmallAttrConfig();
+                small.Parse(doc.SelectSingleNode("Config"));
+                Assert.Equal(51.5f, small.GetList()[0].endurance);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = was;
+            }
         }
     }
 }

@@ -78,7 +78,7 @@ namespace Tests
             try
             {
                 var r = new MatchReplayer();
-                r.StartRecord(new[] { body.transform }, ball);
+                r.StartRecord(new[] { body.transform, null }, ball); // a null entry is skipped
                 r.Resume();
                 for (int i = 0; i <= 40; i++)
                 {
@@ -113,6 +113,8 @@ namespace Tests
                 r.Replay(() => ended = true, 1f);
                 Assert.True(ended);
                 Assert.NotEqual(ReplayStatus.Playing, r.status);
+                r.Pause();
+                r.Skip(); // no replay plays: nothing to end
             }
             finally
             {
@@ -135,9 +137,15 @@ namespace Tests
                 Host.Frame();
             }
             float goalX = ball.transform.position.x;
+            // An opponent holds the ball: the sector lights him, is hidden through the cut and back after it.
+            match.Push((int)MessageType.M_TRIGGER, new m_triggering_event_toc { event_id = 1, start_id = 5 });
+            InProcessMatch.Pump(() => data.CurrentHolder == 5);
+            var sector = Host.FindActive("PlayerSector(Clone)").transform.Find("GameObject/SectorMesh").gameObject;
             match.Push((int)MessageType.M_CUT, new m_cutscenes_toc { type = 1, playerid = pid, teamid = 0, another_playerid = assist });
             InProcessMatch.Pump(() => Cam("OutMatchCamera").activeSelf);
             Assert.Equal(MatchStatus.OutMatch, MatchManager.Instance.currentStatus);
+            Host.Frame();
+            Assert.False(sector.activeInHierarchy);
             Assert.Equal((home + 1, goals + 1), (data.HomeTeam.goal, data.GetGoal(pid)));
             var scorer = MatchPlayerManager.instance.GetPlayer(pid);
             Assert.Equal((scorer.Name, "后卫", (goals + 1).ToString(), data.GetPName(assist)), (Text<UIMatch>("Label_GoalerName0"), Text<UIMatch>("Label_GoalerPos0"),
@@ -172,6 +180,7 @@ namespace Tests
             // The client asked to finish the cut (GoalCut.PlayEnd); the server's answer resumes the match.
             match.Push((int)MessageType.M_FINISH_CUT, new m_finish_cutscenes_toc());
             InProcessMatch.Pump(() => MatchManager.Instance.currentStatus == MatchStatus.Playing);
+            InProcessMatch.Pump(() => sector.activeInHierarchy);
             Assert.True(Cam("MatchCamera").activeSelf);
             Assert.Equal(MatchCameraStatus.Playing, MatchCameraManager.Instance.CurrentStatus);
             Assert.All(MatchPlayerManager.instance.Players, p => Assert.False(p.GetComponent<Animator>().applyRootMotion));
@@ -223,12 +232,7 @@ namespace Tests
             void Stale() => last.SetValue(module, Time.realtimeSinceStartup - 20);
             try
             {
-                // Any loop still running ends with the box; then one loop runs.
-                module.StartPing();
-                Stale();
-                InProcessMatch.Pump(box);
-                match.Frames(12);
-                Singleton<UIManager>.Instance.CloseUI<UIMessageBox>();
+                // A second login reply starts the loop again: the running one stops, one loop runs.
                 module.StartPing();
                 match.Frames(20);
                 Assert.Equal(0, lose.GetValue(module));

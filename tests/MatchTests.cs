@@ -32,6 +32,7 @@ namespace Tests
         {
             var d = Data(8, 5, 1, 0, 2, 0, 0, 3);
             Assert.Equal(8, d.Total);
+            Assert.True(d.ShowAI); // the login reply does not hide the AI icon
             Assert.False(d.IsHome);
             Assert.Same(d.AwayTeam, d.SelfTeam);
             Assert.Same(d.HomeTeam, d.OpponentTeam);
@@ -340,6 +341,23 @@ namespace Tests
             match.Frames(3);
             var keyed = match.Inputs.Skip(from).Where(i => i.key != 0).Select(i => (i.key, i.key_state)).ToArray();
             Assert.Equal(new[] { (2, KeyState.DOWN), (2, KeyState.UP), (3, KeyState.DOWN), (3, KeyState.UP), (4, KeyState.DOWN), (4, KeyState.UP) }, keyed);
+        }
+
+        [Fact]
+        public void An_attacker_is_offside_only_over_a_unit_past_the_last_defender_whichever_way_he_attacks()
+        {
+            // The away side (attacking toward low z) holds; home's last outfielder (3) is at z 5.
+            Hold(6);
+            float[] z = { 1, 10, 12, 5, 44, 5.5f, 30, 3 };
+            var sync = new m_entity_synchronization_event_toc { timestamp = MatchTimer.instance.RealTime + 200 };
+            for (int pid = 0; pid < 8; pid++) sync.movement_event_list.Add(new p_movement_event { pos_x = 1600, pox_z = (int)(z[pid] * 100) });
+            sync.ball_movement_event.pos = new p_vector3 { x = 1600, y = 15, z = 3000 };
+            match.Push((int)MessageType.M_SYNCHRONIZE_STATE, sync);
+            var players = MatchPlayerManager.instance.Players;
+            InProcessMatch.Pump(() => players.All(p => Mathf.Abs(p.transform.position.z - z[p.PlayerID]) < 0.01f));
+            match.Frames(2);
+            Assert.True(Ui("Sprite_IsOffSide3").activeSelf); // 7, 2 past him (marker 7 % 4)
+            Assert.False(Ui("Sprite_IsOffSide1").activeSelf); // 5, half a unit short of him
         }
 
         static p_movement_event At(float x) => new p_movement_event { pos_x = (int)(x * 100), pox_z = 1000, vel_x = 100 };

@@ -136,6 +136,10 @@ namespace Tests
 
             p.Send("click Button_SureButton");
             StartShowsTheInstruction(p, server);
+            // A tap on the board's mask also ends the joystick step, and play resumes.
+            p.Send("click Button_CloseInstruction");
+            p.Send("click Button_BoradMask");
+            server.WaitFor("<- M_PAUSE_GAME yes=False$");
             server.Command("end");
             s = After(p, 0.3);
             Assert.True(s.Shows("UIMatchEnd(Clone)/Label_Exp"));

@@ -42,8 +42,7 @@ namespace Game
 		int SmokeEmitSpeed=5;
 
 		/// <summary>
-		/// Runs at construction, before the component is attached, so the transform lookup happens
-		/// outside Unity's lifecycle.
+		/// Runs at construction, before the component is attached; the shadow is looked up in Awake.
 		/// </summary>
 		public Ball(){
 			_velocity = Vector3.zero;
@@ -51,8 +50,6 @@ namespace Game
 
 			_nextRetrieveEventTimestamp = 0;
 			_lastMovementTimestamp = 0;
-
-			_shadowTF =  transform.Find("shadow");
 		}
 
 		public static Ball instance { get; private set; }
@@ -75,6 +72,7 @@ namespace Game
 		}
 
 		void Awake(){
+			_shadowTF =  transform.Find("shadow");
 			GameObject ball=Object.Instantiate(Singleton<ResMgr>.Instance.GetObj(SMOKENAME)) as GameObject;
 			BallSmoke=ball.GetComponentInChildren<ParticleSystem>();
 			ball.transform.parent=transform;

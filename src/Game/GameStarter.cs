@@ -25,9 +25,9 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Named Destroy, not OnDestroy, so Unity never calls this as a lifecycle message.
+		/// Unity calls this when the object is destroyed: the toolkit that Awake set up is released.
 		/// </summary>
-		void Destroy()
+		void OnDestroy()
 		{
 			UnityAITookit.Uninit();	
 		}

@@ -113,7 +113,7 @@ namespace Game
         {
             this.currentStatus = status;
 
-            if (status == MatchStatus.OutMatch)
+            if (status == MatchStatus.Playing)
             {
 
             }

@@ -251,23 +251,25 @@ namespace Game
             for (int i = 0; i < recordPlayers.Length; ++i)
             {
                 Transform player = recordPlayers[i];
+                if (player == null) { continue; }
                 // Animator speed 0 lets replay advance animation manually each frame.
                 player.GetComponent<Animator>().speed = 0;
             }
         }
 
         /// <summary>
-        /// Restores animators and calls the end callback once; calling it while recording only
-        /// restores speeds.
+        /// Restores animators and calls the end callback once; calling it while no replay plays
+        /// only restores speeds.
         /// </summary>
         public void Skip()
         {
             foreach (Transform humanBody in recordPlayers)
             {
+                if (humanBody == null) { continue; }
                 humanBody.GetComponent<Animator>().speed = 1;
             }
 
-            if (this.status == ReplayStatus.Recording)
+            if (this.status != ReplayStatus.Playing)
             { return; }
 
             this.status = ReplayStatus.Recording;

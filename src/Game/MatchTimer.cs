@@ -56,9 +56,8 @@ namespace Game
 
         public void UpdateTime()
         {
-            // Time.deltaTime is already scaled by Unity's timeScale, so this multiplies by
-            // timeScale a second time; at 0.5, a 0.02 s frame adds 0.005.
-            DeltaTime = Time.deltaTime * Time.timeScale;
+            // Time.deltaTime is already scaled by Unity's timeScale; at 0.5, a 0.02 s frame adds 0.01.
+            DeltaTime = Time.deltaTime;
             LastGameTime = GameTime;
             GameTime += DeltaTime;
         }

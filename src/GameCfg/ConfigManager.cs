@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using ProtoBuf;
 using System.Text;
 using System.Linq;
+using System.Globalization;
 using zlib;
 using UnityEngine;
 using GameCfg;
@@ -69,8 +70,8 @@ public class ConfigManager
 		// Clears shared task state before new loads are queued, so stale tasks do not count toward
 		// this batch.
 		ResmgrNative.Instance.taskState.Clear();
-		// allCount counts every entry, including non ".res" ones, which never raise currCount.
-		allCount = resInfoList.Count;
+		// allCount counts the ".res" entries only, the ones that raise currCount.
+		allCount = resInfoList.FindAll(ri => ri.FileName.IndexOf(".res") != -1).Count;
 		foreach(LocalVersion.ResInfo ri in resInfoList)
 		{
 			if(ri.FileName.IndexOf(".res") != -1)
@@ -387,9 +388,8 @@ public class ConfigManager
 	public static string GetRandomName() {
 		string name = string.Empty;
 		if(randomNameConfig.GetList() != null) {
-				// The int Random.Range excludes its upper bound, so the last name is never chosen;
-				// with a single name the range is (0, 0) and index 0 is returned.
-				name = randomNameConfig.GetList()[UnityEngine.Random.Range(0, randomNameConfig.GetList().Count - 1)].Name;
+				// The int Random.Range excludes its upper bound, so any name, the last included, can be chosen.
+				name = randomNameConfig.GetList()[UnityEngine.Random.Range(0, randomNameConfig.GetList().Count)].Name;
 		}
 		return name; 
 	}
@@ -455,7 +455,7 @@ namespace GameCfg
 	}
 	/// <summary>
 	/// Reads comma-separated floats under one scene element; a missing tag throws
-	/// NullReferenceException, and float.Parse uses the current culture.
+	/// NullReferenceException; the numbers are read with a dot for the decimal point, whatever the culture.
 	/// </summary>
 	public class SceneConfig
     {
@@ -468,24 +468,24 @@ namespace GameCfg
         {
             string str = cfg.SearchForChildByTag(param).Text;
             string[] arr = str.Split(',');
-            return new Vector2(float.Parse(arr[0]), float.Parse(arr[1]));
+            return new Vector2(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture));
         }
         public Vector3 GetSceneF3(string param)
         {
             string str = cfg.SearchForChildByTag(param).Text;
             string[] arr = str.Split(',');
-            return new Vector3(float.Parse(arr[0]), float.Parse(arr[1]), float.Parse(arr[2]));
+            return new Vector3(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture), float.Parse(arr[2], CultureInfo.InvariantCulture));
         }
         public Rect GetSceneF4(string param)
         {
             string str = cfg.SearchForChildByTag(param).Text;
             string[] arr = str.Split(',');
-            return new Rect(float.Parse(arr[0]), float.Parse(arr[1]),float.Parse(arr[2]),float.Parse(arr[3]));
+            return new Rect(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture),float.Parse(arr[2], CultureInfo.InvariantCulture),float.Parse(arr[3], CultureInfo.InvariantCulture));
         }
         public float GetSceneF1(string param)
         {
             string str = cfg.SearchForChildByTag(param).Text;
-            return float.Parse(str);
+            return float.Parse(str, CultureInfo.InvariantCulture);
         }
     }
 	

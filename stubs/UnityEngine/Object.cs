@@ -69,8 +69,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         /// <summary>Stops the coroutine running this very enumerator; another enumerator is a no-op.</summary>
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
-        /// <summary>Stops only the coroutines started by this name: none is (they all start from an enumerator).</summary>
-        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
     }
 

@@ -123,7 +123,7 @@ namespace Game.Cameras
             {
                 if(_camera.transform.forward.z < 0)
                 {
-                    t2.z = player.position.z - 0.1f;
+                    t2.z = player.position.z + 0.1f;
                 }
             }
             else if(player.position.z < t2.z )
